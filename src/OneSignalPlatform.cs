@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Every platform implements all members. GetTags and IdsAvailable return void, so their results
+/// cannot come back through these calls.
+/// </summary>
+public interface OneSignalPlatform {
+	void SetLogLevel(OneSignal.LOG_LEVEL logLevel, OneSignal.LOG_LEVEL visualLevel);
+	void RegisterForPushNotifications();
+	void SendTag(string tagName, string tagValue);
+	void SendTags(IDictionary<string, string> tags);
+	void GetTags();
+	void DeleteTag(string key);
+	void DeleteTags(IList<string> keys);
+	void OnApplicationPause(bool paused);
+	void IdsAvailable();
+	void FireNotificationReceivedEvent(string jsonString, OneSignal.NotificationReceived notificationReceived);
+}

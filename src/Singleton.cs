@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// The first access finds an instance in the scene and caches it. If none is found, it logs an
+/// error, returns null and searches again on the next call.
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T:MonoBehaviour {
+	protected static T instance;
+	public static T Instance{
+		get{
+			if(instance == null){
+				instance = (T)FindObjectOfType(typeof(T));
+				if(instance == null){
+					Debug.LogError("An instance of "+ typeof(T) +" is needed in the scene, but there is none.");
+				}
+			}
+			return instance;
+		}
+	}
+}
