@@ -6,5 +6,5 @@ using UnityEngine;
 [System.Serializable]
 public enum CharacterEnum
 {
-    PathMaker, GaryPine, Chuck, AngelaWolfe, Serenity, Barbara, God, Letter, Dylan, Tim, Paul, Phone, PhoneRateMe, MaskedChuck, Captive, Yeti, Radio, Larry, Billboard, Gravestone, BrianChan, UNAgent, PhoneWithAd
+    PathMaker, GaryPine, Chuck, AngelaWolfe, Serenity, Barbara, God, Letter, Dylan, Tim, Paul, Phone, PhoneRateMe, MaskedChuck, Captive, Yeti, Radio, Larry, Billboard, Gravestone, BrianChan, UNAgent, PhoneWithAd, YouWithTail, Welvera
 }

@@ -887,7 +887,7 @@ public class ProcGen : Singleton<ProcGen> {
                 exactUpperUpperPolePos = GM.Instance.poleList[counter - 2].transform.position;
             }
 
-            if (GM.Instance.poleList[counter - 1].colour == PoleColour.red) {
+            if (GM.Instance.poleList[counter - 1].colour == FlagColour.red) {
                 lastPolePos.x -= 1;
                 nextPolePos.x += 1;
             } else {

@@ -1,0 +1,4 @@
+public enum SkiMode
+{
+	skiToPlayer, existWithObject, existWithoutObject, skiOffRight, skiThroughLevel, eatenByYeti
+}
