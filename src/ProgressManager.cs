@@ -573,7 +573,7 @@ public class ProgressManager : Singleton<ProgressManager> {
 	
 	public bool ChallengeMountainUnlocked()
 	{
-		return true;
+		return GetRank() >= 6;
 	}
 	
 	public int GetChallengeHighest()
@@ -682,22 +682,23 @@ public class ProgressManager : Singleton<ProgressManager> {
 
 	public bool IsEndlessGoldComplete(bool hard)
 	{
-		return false;
+		return hard ? endlessHardBestDistance >= ENDLESS_HARD_GOLD : endlessBestDistance >= ENDLESS_GOLD;
 	}
 	
 	public bool IsEndlessRedComplete(bool hard)
 	{
-		return false;
+		return hard ? endlessHardBestDistance >= ENDLESS_HARD_RED : endlessBestDistance >= ENDLESS_RED;
 	}
 
 	public bool IsEndlessMountainUnlocked()
 	{
-		return true;
+		// Run 145 is level index 144, where Gary's endless-unlock event plays.
+		return currentHighestLevel >= 144;
 	}
 
 	public bool IsEndlessHardUnlocked()
 	{
-		return true;
+		return endingCompleted;
 	}
 
 	public bool IsLarryAdviceUnlocked()

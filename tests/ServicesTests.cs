@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ServicesTests : IDisposable
+{
+	readonly string prefs = Path.Combine(Path.GetTempPath(), "servicestests-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+	public void Dispose()
+	{
+		if (File.Exists(prefs))
+			File.Delete(prefs);
+	}
+
+	void StartAt(int highestLevel, bool ratingOpen = true)
+	{
+		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetInt("currentHighestLevel", highestLevel);
+		PlayerPrefsX.SetBool("NepalSeen", true);
+		PlayerPrefsX.SetBool("SwipeMode", true);
+		PlayerPrefsX.SetBool("ratingOpen", ratingOpen);
+		Host.Start(prefs);
+		Host.Run("click splashRoot.SetActive false");
+		Host.Run("wait 0.2");
+	}
+
+	static int EventCount(string name)
+	{
+		return Analytics.events.Count(e => e.name == name);
+	}
+
+	[Fact]
+	public void DaySeedIsSharedForAUtcDayAndChangesAtMidnight()
+	{
+		StartAt(0);
+		SocialManager social = SocialManager.Instance;
+		social.SetDay(new DateTime(2024, 3, 9, 0, 0, 1, DateTimeKind.Utc));
+		int seed = social.daySeed;
+		social.SetDay(new DateTime(2024, 3, 9, 23, 59, 59, DateTimeKind.Utc));
+		Assert.Equal(seed, social.daySeed);
+		social.SetDay(new DateTime(2024, 3, 10, 0, 0, 0, DateTimeKind.Utc));
+		Assert.NotEqual(seed, social.daySeed);
+
+		double untilMidnight = (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
+		Assert.InRange(social.SecondsUntilNextEvent(), untilMidnight - 2, untilMidnight + 2);
+	}
+
+	[Fact]
+	public void DailyRaceTimeIsRankedAmongOtherTimesOnTheBoard()
+	{
+		StartAt(20);
+		Host.Run("click SceneManager.ShowLeaderboard");
+		string board = SocialManager.Instance.DailyBoardId;
+		GameServices.SubmitScore(board, 0.5f, true, "Alice");
+		GameServices.SubmitScore(board, 500f, true, "Bob");
+
+		Host.Run("click SceneManager.LoadDailyRace");
+		Host.Run("wait 1");
+		Host.Run("drag 360 900 500 900 0.2");
+		Host.Run("wait 1");
+		Host.Run("click GM.FinishRace");
+		float time = GM.Instance.raceTime;
+		Assert.True(time > 0.5f);
+
+		Host.Run("click SceneManager.ShowLeaderboard");
+		LeaderboardMenu menu = LeaderboardMenu.Instance;
+		Assert.Equal(new[] { "Alice", "Player", "Bob" }, menu.entries.Take(3).Select(e => e.playerName.text));
+		Assert.Equal(time.ToString("F2"), menu.entries[1].score.text);
+		Assert.Equal(2, menu.playerRank);
+		Assert.False(menu.entries[3].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BoardShowsFriendsOrEveryoneAndAFailedLoadReenablesTheToggles()
+	{
+		StartAt(0);
+		string board = SocialManager.Instance.DailyBoardId;
+		GameServices.SubmitScore(board, 40f, true, "Friend", true);
+		GameServices.SubmitScore(board, 30f, true, "Stranger", false);
+		LeaderboardMenu menu = LeaderboardMenu.Instance;
+
+		Host.Run("click SceneManager.ShowLeaderboard");
+		Assert.Equal("Friend", menu.entries[0].playerName.text);
+		Assert.False(menu.entries[1].gameObject.activeSelf);
+
+		Host.Run("click LeaderboardMenu.SwitchSocialGlobal");
+		Assert.Equal(new[] { "Stranger", "Friend" }, menu.entries.Take(2).Select(e => e.playerName.text));
+
+		GameServices.failLoads = true;
+		Host.Run("click LeaderboardMenu.SwitchSocialGlobal");
+		Assert.True(menu.socialGlobalButton.interactable);
+		Assert.True(menu.inGameSocialButton.interactable);
+		Assert.False(menu.loading.activeSelf);
+		Assert.All(menu.entries, e => Assert.False(e.gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void RankSixRewardReportsChallengeMountainAndSharesIt()
+	{
+		StartAt(0);
+		GM.Instance.rankUpRoot.gameObject.SetActive(true);
+		Host.Run("click RankRewardController.RankUp 6");
+		Assert.Equal(100f, GameServices.achievements[GPGSConstants.achievement_challenge_mountain_unlocked]);
+
+		string output = Host.Run("click RankRewardController.ShareLevelUp");
+		output += Host.Run("wait 0.1");
+		Assert.Contains("share \"I just levelled up in Skiing Yeti Mountain and unlocked: CHALLENGE MOUNTAIN.", output);
+	}
+
+	// Gary's run-10 event asks for a rating; with rating closed and ads on it pitches remove-ads.
+	string RemoveAdsDialogue(bool grant)
+	{
+		StartAt(10, false);
+		Host.Run("click SceneManager.LoadLevel 10");
+		Host.Run("wait 2");
+		Host.Run("click CharacterEventManager.ScreenTapped");
+		Host.Run("wait 2");
+		Assert.True(CharacterEventManager.Instance.removeAdButtons.activeSelf);
+		if (grant)
+			Store.GrantForTest(IapManager.REMOVE_ADS_ID);
+		Host.Run("click CharacterEventManager.RemoveAds");
+		Host.Run("wait 2");
+		return CharacterEventManager.Instance.chatText.text;
+	}
+
+	[Fact]
+	public void RemoveAdsChoiceEndsUnpaidUnlessTheStoreReportsThePurchase()
+	{
+		Assert.StartsWith("No worries, you can always remove ads via the menu.", RemoveAdsDialogue(false));
+		Assert.False(IapManager.Instance.removeAds);
+		Host.Run("click AdManager.DisplayRewarded");
+		Assert.Equal(1, EventCount("RewardedAdShown"));
+
+		Assert.StartsWith("Thank you so much", RemoveAdsDialogue(true));
+		Assert.True(IapManager.Instance.removeAds);
+		Host.Run("click AdManager.DisplayRewarded");
+		Assert.Equal(0, EventCount("RewardedAdShown"));
+	}
+
+	[Fact]
+	public void FinishingAndFailingALevelSendTheirEvents()
+	{
+		StartAt(20);
+		Host.Run("click SceneManager.LoadLevel 20");
+		Host.Run("wait 1");
+		Host.Run("drag 360 900 500 900 0.2");
+		Host.Run("click GM.FinishRace");
+		Analytics.Event done = Analytics.events.Single(e => e.name == "LevelCompleted");
+		Assert.Equal(20, done.values[0]);
+
+		Host.Run("click GM.Retry");
+		Host.Run("wait 1");
+		Host.Run("drag 360 900 500 900 0.2");
+		Host.Run("click GM.MissFlag true");
+		Host.Run("wait 2");
+		Analytics.Event failed = Analytics.events.Single(e => e.name == "LevelFailed");
+		Assert.Equal(20, failed.values[0]);
+	}
+}
