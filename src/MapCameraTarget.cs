@@ -228,7 +228,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 				}
 			}
 			int top = Mathf.Clamp(index - count / 2, 0, len - count);
-			ShiftButtons(spawner, top, count);
+			ShiftButtons(spawner, top);
 		}
 
 		count = currTreeBot - currTreeTop + 1;
@@ -247,7 +247,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			// Same clamp as LoadTrees, kept within the data so the window never runs off its end.
 			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
 			top = Mathf.Max(0, Mathf.Min(top, len - count));
-			ShiftTrees(spawner, top, count);
+			Shift(spawner.activeTrees, ref currTreeTop, ref currTreeBot, top, (tree, i) => PlaceTree(spawner, tree, i));
 		}
 
 		count = currCliffBot - currCliffTop + 1;
@@ -265,46 +265,34 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			}
 			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
 			top = Mathf.Max(0, Mathf.Min(top, len - count));
-			ShiftCliffs(spawner, top, count);
+			Shift(spawner.activeCliffs, ref currCliffTop, ref currCliffBot, top, (cliff, i) => PlaceCliff(spawner, cliff, i));
 		}
 	}
 
-	void ShiftButtons(MapSpawner spawner, int top, int count)
+	/// <summary>
+	/// A button moved to one end of the window takes the line from the other end with it.
+	/// </summary>
+	void ShiftButtons(MapSpawner spawner, int top)
 	{
-		// A jump past the whole window reassigns every button, so skip the steps in between.
-		if (Mathf.Abs(top - currButtonTop) > count)
-		{
-			currButtonTop = top > currButtonTop ? top - count : top + count;
-			currButtonBot = currButtonTop + count - 1;
-		}
 		List<GameObject> buttons = spawner.activeButtons;
 		List<GameObject> lines = spawner.activeLines;
-		while (currButtonTop < top)
-		{
-			currButtonTop++;
-			currButtonBot++;
-			GameObject but = buttons[0];
-			buttons.RemoveAt(0);
-			buttons.Add(but);
-			PlaceButton(spawner, but, currButtonBot);
-			GameObject line = lines[0];
-			lines.RemoveAt(0);
-			lines.Add(line);
-			PlaceLine(spawner, line, buttons[count - 2], but);
-		}
-		while (currButtonTop > top)
-		{
-			currButtonTop--;
-			currButtonBot--;
-			GameObject but = buttons[count - 1];
-			buttons.RemoveAt(count - 1);
-			buttons.Insert(0, but);
-			PlaceButton(spawner, but, currButtonTop);
-			GameObject line = lines[count - 2];
-			lines.RemoveAt(count - 2);
-			lines.Insert(0, line);
-			PlaceLine(spawner, line, but, buttons[1]);
-		}
+		Shift(buttons, ref currButtonTop, ref currButtonBot, top, (but, i) => {
+			PlaceButton(spawner, but, i);
+			if (i == currButtonBot)
+			{
+				GameObject line = lines[0];
+				lines.RemoveAt(0);
+				lines.Add(line);
+				PlaceLine(spawner, line, buttons[buttons.Count - 2], but);
+			}
+			else
+			{
+				GameObject line = lines[lines.Count - 1];
+				lines.RemoveAt(lines.Count - 1);
+				lines.Insert(0, line);
+				PlaceLine(spawner, line, but, buttons[1]);
+			}
+		});
 	}
 
 	void PlaceButton(MapSpawner spawner, GameObject but, int index)
@@ -337,31 +325,35 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 		}
 	}
 
-	void ShiftTrees(MapSpawner spawner, int top, int count)
+	/// <summary>
+	/// Moves the window [currTop, currBot] so it starts at top: objects that fall out of one end
+	/// are placed at the other with place(object, data index).
+	/// </summary>
+	void Shift<T>(List<T> items, ref int currTop, ref int currBot, int top, System.Action<T, int> place)
 	{
-		if (Mathf.Abs(top - currTreeTop) > count)
+		int count = items.Count;
+		if (Mathf.Abs(top - currTop) > count)
 		{
-			currTreeTop = top > currTreeTop ? top - count : top + count;
-			currTreeBot = currTreeTop + count - 1;
+			currTop = top > currTop ? top - count : top + count;
+			currBot = currTop + count - 1;
 		}
-		List<RandomSprite> trees = spawner.activeTrees;
-		while (currTreeTop < top)
+		while (currTop < top)
 		{
-			currTreeTop++;
-			currTreeBot++;
-			RandomSprite tree = trees[0];
-			trees.RemoveAt(0);
-			trees.Add(tree);
-			PlaceTree(spawner, tree, currTreeBot);
+			currTop++;
+			currBot++;
+			T item = items[0];
+			items.RemoveAt(0);
+			items.Add(item);
+			place(item, currBot);
 		}
-		while (currTreeTop > top)
+		while (currTop > top)
 		{
-			currTreeTop--;
-			currTreeBot--;
-			RandomSprite tree = trees[count - 1];
-			trees.RemoveAt(count - 1);
-			trees.Insert(0, tree);
-			PlaceTree(spawner, tree, currTreeTop);
+			currTop--;
+			currBot--;
+			T item = items[count - 1];
+			items.RemoveAt(count - 1);
+			items.Insert(0, item);
+			place(item, currTop);
 		}
 	}
 
@@ -370,34 +362,6 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 		Vector2 pos = spawner.GetTreePositionAtIndex(index);
 		tree.transform.localPosition = new Vector3(pos.x, pos.y, pos.y * 0.001f);
 		tree.SwitchSprite(spawner.GetTreeTypeAtIndex(index));
-	}
-
-	void ShiftCliffs(MapSpawner spawner, int top, int count)
-	{
-		if (Mathf.Abs(top - currCliffTop) > count)
-		{
-			currCliffTop = top > currCliffTop ? top - count : top + count;
-			currCliffBot = currCliffTop + count - 1;
-		}
-		List<CliffTile> cliffs = spawner.activeCliffs;
-		while (currCliffTop < top)
-		{
-			currCliffTop++;
-			currCliffBot++;
-			CliffTile cliff = cliffs[0];
-			cliffs.RemoveAt(0);
-			cliffs.Add(cliff);
-			PlaceCliff(spawner, cliff, currCliffBot);
-		}
-		while (currCliffTop > top)
-		{
-			currCliffTop--;
-			currCliffBot--;
-			CliffTile cliff = cliffs[count - 1];
-			cliffs.RemoveAt(count - 1);
-			cliffs.Insert(0, cliff);
-			PlaceCliff(spawner, cliff, currCliffTop);
-		}
 	}
 
 	void PlaceCliff(MapSpawner spawner, CliffTile cliff, int index)
