@@ -3,17 +3,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-[Collection("Engine")]
-public class DataTests : IDisposable
+public class DataTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "datatests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	[Fact]
 	public void LevelTablesReadEveryRow()
 	{

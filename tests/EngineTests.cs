@@ -4,7 +4,6 @@ using Xunit;
 /// <summary>
 /// The engine stand-in's runtime where the game's scripts rely on Unity's behaviour.
 /// </summary>
-[Collection("Engine")]
 public class EngineTests
 {
 	[Fact]

@@ -5,16 +5,8 @@ using Xunit;
 
 // The level flow through GM: races driven by arrow keys (or gate by gate where the course is
 // random), with the scene the host builds.
-[Collection("Engine")]
-public class GMTests : IDisposable
+public class GMTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-
-	public void Dispose()
-	{
-		File.Delete(prefs);
-	}
-
 	// A first launch past the splash and the charity popup, with tap controls chosen.
 	void StartGame(int highestLevel = 0)
 	{

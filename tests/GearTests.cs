@@ -4,17 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class GearTests : IDisposable
+public class GearTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "geartests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	static HatListElement[] HatElements()
 	{
 		return InventoryMenu.Instance.hatList.GetComponentsInChildren<HatListElement>();

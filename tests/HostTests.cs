@@ -1,7 +1,6 @@
-using System.IO;
 using Xunit;
 
-public class HostTests
+public class HostTests : GameTest
 {
 	// The example session of README.md: dismiss the splash and the first-launch popup, pick tap
 	// controls, load level 1 and race it through its four gates to the finish.
@@ -27,7 +26,7 @@ public class HostTests
 	[Fact]
 	public void StartShowsTheMapWithThePlayersProgress()
 	{
-		Host.Start(Path.GetTempFileName());
+		Host.Start(prefs);
 
 		Assert.Equal("mapRoot.activeSelf = True", Host.Run("show mapRoot.activeSelf").Trim());
 		Assert.Equal("gameRoot.activeSelf = False", Host.Run("show gameRoot.activeSelf").Trim());
@@ -40,7 +39,7 @@ public class HostTests
 	[Fact]
 	public void ExampleSessionRacesLevelOneToTheFinish()
 	{
-		Host.Start(Path.GetTempFileName());
+		Host.Start(prefs);
 		foreach (string line in ExampleSession)
 			Host.Run(line);
 
@@ -55,23 +54,9 @@ public class HostTests
 	}
 
 	[Fact]
-	public void ProgressIsKeptInThePrefsFileBetweenStarts()
-	{
-		string prefs = Path.GetTempFileName();
-		Host.Start(prefs);
-		foreach (string line in ExampleSession)
-			Host.Run(line);
-
-		Host.Start(prefs);
-
-		Assert.Equal("MapUI.latestText.text = 2", Host.Run("show MapUI.latestText.text").Trim());
-		Assert.Equal("nepalRoot.activeSelf = False", Host.Run("show nepalRoot.activeSelf").Trim());
-	}
-
-	[Fact]
 	public void UnknownTargetsAndCommandsAreReportedNotThrown()
 	{
-		Host.Start(Path.GetTempFileName());
+		Host.Start(prefs);
 
 		Assert.StartsWith("Error: no object or component named Nothing", Host.Run("click Nothing.Method"));
 		Assert.StartsWith("Error: unknown command 'jump'", Host.Run("jump 3"));

@@ -6,17 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-[Collection("Engine")]
-public class MapTests : IDisposable
+public class MapTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "maptests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	void StartAt(int highestLevel)
 	{
 		PlayerPrefs.FilePath = prefs;

@@ -4,17 +4,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class PluginTests : IDisposable
+public class PluginTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "plugintests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	[Fact]
 	public void ProgressSurvivesARestart()
 	{

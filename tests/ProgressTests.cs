@@ -3,17 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ProgressTests : IDisposable
+public class ProgressTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "progresstests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	void StartWith(int highestLevel, int endlessBest = 0, int hardBest = 0, bool endingCompleted = false)
 	{
 		PlayerPrefs.FilePath = prefs;

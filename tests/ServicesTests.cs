@@ -4,17 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ServicesTests : IDisposable
+public class ServicesTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "servicestests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	void StartAt(int highestLevel, bool ratingOpen = true)
 	{
 		PlayerPrefs.FilePath = prefs;

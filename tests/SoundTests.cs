@@ -3,17 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class SoundTests : IDisposable
+public class SoundTests : GameTest
 {
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "soundtests-" + Guid.NewGuid().ToString("N") + ".prefs");
-
-	public void Dispose()
-	{
-		if (File.Exists(prefs))
-			File.Delete(prefs);
-	}
-
 	bool Skiing(SoundManager sound)
 	{
 		return sound.softSnow.isPlaying && sound.iceSnow.isPlaying && sound.deepSnow.isPlaying;
