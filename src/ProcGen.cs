@@ -64,7 +64,7 @@ public class ProcGen : Singleton<ProcGen> {
     }
 
     void Update() {
-        for (int i = 0; i < birdTreeList.Count - 1; i++) {
+        for (int i = 0; i < birdTreeList.Count; i++) {
             // Birds trigger once the player is within birdDist of a point 14 units above the tree,
             // compared squared. The spawning flag makes each tree send its birds only once.
             if (birdTreeList[i].birdNumber > 0 && ((Vector2)(Player.Instance.transform.position - (birdTreeList[i].transform.position + (new Vector3(0, 14f, 0))))).sqrMagnitude < (birdTreeList[i].birdDist*birdTreeList[i].birdDist) && birdTreeList[i].spawning == false) {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class DataTests : GameTest
@@ -75,5 +76,24 @@ public class DataTests : GameTest
 			Assert.Equal(i % 2 == 0 ? FlagColour.red : FlagColour.blue, poles[i].colour);
 		Assert.Equal(FlagColour.finish, poles[gates].colour);
 		Assert.True(GM.Instance.timeRequired > 0);
+	}
+
+	[Fact]
+	public void TheLastBirdTreeSendsItsBirds()
+	{
+		Host.Start(prefs);
+		Host.Run("click SceneManager.LoadLevel 20");
+		ProcGen gen = ProcGen.Instance;
+		Obstacle tree = gen.leftTreeList[gen.leftTreeList.Count - 1];
+		tree.birdNumber = 2;
+		tree.birdDist = 10;
+		gen.birdTreeList.Clear();
+		gen.birdTreeList.Add(tree);
+
+		Player.Instance.transform.position = tree.transform.position + new Vector3(0, 14, 0);
+		Host.Run("wait 1");
+
+		Assert.Equal(0, tree.birdNumber);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Bird>().Length);
 	}
 }
