@@ -8,6 +8,7 @@ public class HostTests : GameTest
 		"wait 4",
 		"click splashRoot.SetActive False",
 		"click SceneManager.NepalClose",
+		"click MapUI.ShowControlOptions",
 		"click SceneManager.SetSwipeMode False",
 		"click SceneManager.LoadLevel 0",
 		"wait 1",
