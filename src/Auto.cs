@@ -17,17 +17,7 @@ public static class Auto
 
 	public static IEnumerator MoveTo(this Transform transform, Vector3 target, float duration, EaseType ease)
 	{
-		Easer easer = Ease.FromType(ease);
-		Vector3 start = transform.localPosition;
-		Vector3 range = target - start;
-		float elapsed = 0;
-		while (elapsed < duration)
-		{
-			elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
-			transform.localPosition = start + range * easer(elapsed / duration);
-			yield return null;
-		}
-		transform.localPosition = target;
+		return Tween(transform.localPosition, target, duration, ease, v => transform.localPosition = v);
 	}
 
 	/// <summary>
@@ -47,17 +37,24 @@ public static class Auto
 
 	public static IEnumerator ScaleTo(this Transform transform, Vector3 target, float duration, EaseType ease)
 	{
+		return Tween(transform.localScale, target, duration, ease, v => transform.localScale = v);
+	}
+
+	/// <summary>
+	/// Eases from start to target over duration, handing each step to set, and ends exactly on target.
+	/// </summary>
+	static IEnumerator Tween(Vector3 start, Vector3 target, float duration, EaseType ease, System.Action<Vector3> set)
+	{
 		Easer easer = Ease.FromType(ease);
-		Vector3 start = transform.localScale;
 		Vector3 range = target - start;
 		float elapsed = 0;
 		while (elapsed < duration)
 		{
 			elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
-			transform.localScale = start + range * easer(elapsed / duration);
+			set(start + range * easer(elapsed / duration));
 			yield return null;
 		}
-		transform.localScale = target;
+		set(target);
 	}
 
 	public static IEnumerator ColorTo(this Image image, Color target, float duration)
