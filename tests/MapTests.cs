@@ -8,16 +8,6 @@ using Xunit;
 
 public class MapTests : GameTest
 {
-	void StartAt(int highestLevel)
-	{
-		PlayerPrefs.FilePath = prefs;
-		PlayerPrefs.SetInt("currentHighestLevel", highestLevel);
-		PlayerPrefsX.SetBool("NepalSeen", true);
-		Host.Start(prefs);
-		Host.Run("click splashRoot.SetActive false");
-		Host.Run("wait 0.2");
-	}
-
 	static string Px(float v)
 	{
 		return v.ToString("F1", CultureInfo.InvariantCulture);

@@ -7,16 +7,11 @@ public class ProgressTests : GameTest
 {
 	void StartWith(int highestLevel, int endlessBest = 0, int hardBest = 0, bool endingCompleted = false)
 	{
-		PlayerPrefs.FilePath = prefs;
-		PlayerPrefs.DeleteAll();
-		PlayerPrefsX.SetBool("NepalSeen", true);
-		PlayerPrefs.SetInt("currentHighestLevel", highestLevel);
-		PlayerPrefs.SetInt("endlessDistance", endlessBest);
-		PlayerPrefs.SetInt("endlessHardDistance", hardBest);
-		PlayerPrefsX.SetBool("endingCompleted", endingCompleted);
-		Host.Start(prefs);
-		Host.Run("click splashRoot.SetActive false");
-		Host.Run("wait 0.2");
+		StartAt(highestLevel, () => {
+			PlayerPrefs.SetInt("endlessDistance", endlessBest);
+			PlayerPrefs.SetInt("endlessHardDistance", hardBest);
+			PlayerPrefsX.SetBool("endingCompleted", endingCompleted);
+		});
 	}
 
 	// Presses a mountain tab; returns the prompt shown, or null when the mountain opened.

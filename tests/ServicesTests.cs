@@ -8,15 +8,10 @@ public class ServicesTests : GameTest
 {
 	void StartAt(int highestLevel, bool ratingOpen = true)
 	{
-		PlayerPrefs.FilePath = prefs;
-		PlayerPrefs.DeleteAll();
-		PlayerPrefs.SetInt("currentHighestLevel", highestLevel);
-		PlayerPrefsX.SetBool("NepalSeen", true);
-		PlayerPrefsX.SetBool("SwipeMode", true);
-		PlayerPrefsX.SetBool("ratingOpen", ratingOpen);
-		Host.Start(prefs);
-		Host.Run("click splashRoot.SetActive false");
-		Host.Run("wait 0.2");
+		StartAt(highestLevel, () => {
+			PlayerPrefsX.SetBool("SwipeMode", true);
+			PlayerPrefsX.SetBool("ratingOpen", ratingOpen);
+		});
 	}
 
 	static int EventCount(string name)
