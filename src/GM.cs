@@ -73,7 +73,7 @@ public class GM : Singleton<GM>
 				raceTime += Time.deltaTime;
 			}
 		}
-		SetText(timerText, raceTime.ToString("F2"));
+		timerText.text = raceTime.ToString("F2");
 	}
 
 	public void StartGM(int level, bool dailyRace = false)
@@ -150,8 +150,8 @@ public class GM : Singleton<GM>
 		timer.gameObject.SetActive(false);
 		levelInfo.gameObject.SetActive(false);
 		rankUpRoot.gameObject.SetActive(false);
-		SetActive(pauseMenu, false);
-		SetActive(skipButton, false);
+		pauseMenu.SetActive(false);
+		skipButton.SetActive(false);
 		if(dailyChallengeMode)
 			LeaderboardMenu.Instance.inGameParent.gameObject.SetActive(false);
 	}
@@ -162,7 +162,7 @@ public class GM : Singleton<GM>
 			return;
 		raceStarted = true;
 		levelInfo.gameObject.SetActive(false);
-		SetActive(skipButton, false);
+		skipButton.SetActive(false);
 		pauseButton.SetActive(true);
 		timer.gameObject.SetActive(true);
 		SoundManager.Instance.StartSkiing();
@@ -266,13 +266,13 @@ public class GM : Singleton<GM>
 		CharacterEventManager.Instance.FinishRace();
 
 		pauseButton.SetActive(false);
-		SetActive(skipButton, false);
+		skipButton.SetActive(false);
 		options.SetActive(true);
 		if(canGoNext)
 			nextButton.Unlock();
 		else
 			nextButton.Lock();
-		SetText(finishTimeText, timeExtensionMode ? (int)-Player.Instance.transform.position.y + "m" : raceTime.ToString("F2"));
+		finishTimeText.text = timeExtensionMode ? (int)-Player.Instance.transform.position.y + "m" : raceTime.ToString("F2");
 		// The coin animations only play when the run paid something.
 		blockShopButtonAppearing = progress.currency == oldCurrency;
 		UpdateMoney();
@@ -359,7 +359,7 @@ public class GM : Singleton<GM>
 
 	public void EnableSkipLevelButton(bool enable)
 	{
-		SetActive(skipButton, enable);
+		skipButton.SetActive(enable);
 		if(enable)
 			AdManager.Instance.CacheRewarded();
 	}
@@ -372,7 +372,7 @@ public class GM : Singleton<GM>
 	{
 		if(raceStarted || Player.Instance.cantReallyStart)
 			return;
-		SetActive(skipButton, false);
+		skipButton.SetActive(false);
 		AdManager.Instance.DisplayRewarded();
 	}
 
@@ -395,7 +395,7 @@ public class GM : Singleton<GM>
 		paused = true;
 		TimeManager.Instance.Pause();
 		pauseButton.SetActive(false);
-		SetActive(pauseMenu, true);
+		pauseMenu.SetActive(true);
 	}
 
 	public void Resume()
@@ -404,7 +404,7 @@ public class GM : Singleton<GM>
 			return;
 		paused = false;
 		TimeManager.Instance.Resume();
-		SetActive(pauseMenu, false);
+		pauseMenu.SetActive(false);
 		pauseButton.SetActive(true);
 	}
 
@@ -436,13 +436,13 @@ public class GM : Singleton<GM>
 	/// </summary>
 	public void UpdateMoney()
 	{
-		SetText(moneyText, ProgressManager.Instance.currency.ToString());
+		moneyText.text = ProgressManager.Instance.currency.ToString();
 		UpdateMoneyRaceComplete();
 	}
 
 	public void UpdateMoneyRaceComplete()
 	{
-		SetText(moneyTextRaceComplete, ProgressManager.Instance.currency.ToString());
+		moneyTextRaceComplete.text = ProgressManager.Instance.currency.ToString();
 	}
 
 	/// <summary>
@@ -454,22 +454,7 @@ public class GM : Singleton<GM>
 		swipeMode = PlayerPrefsX.GetBool("SwipeMode");
 		Player.Instance.swipeMode = swipeMode;
 		tutorialActive = !swipeMode;
-		if(tutorials != null)
-		{
-			foreach(TutorialController t in tutorials)
-				t.SetupTutorial();
-		}
-	}
-
-	static void SetText(Text t, string s)
-	{
-		if(t != null)
-			t.text = s;
-	}
-
-	static void SetActive(GameObject g, bool active)
-	{
-		if(g != null)
-			g.SetActive(active);
+		foreach(TutorialController t in tutorials)
+			t.SetupTutorial();
 	}
 }
