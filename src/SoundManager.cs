@@ -6,7 +6,7 @@ using System.Collections;
 /// </summary>
 public class SoundManager : Singleton<SoundManager> 
 {
-	// Sources; any left unset are created in Awake.
+	// Sources.
 	public AudioSource effects;
 	public AudioSource music;
 	public AudioSource softSnow;
@@ -84,29 +84,20 @@ public class SoundManager : Singleton<SoundManager>
 
 	void Awake()
 	{
-		effects = MakeSource(effects, null, false);
-		music = MakeSource(music, null, true);
-		softSnow = MakeSource(softSnow, softSnowLoop, true);
-		iceSnow = MakeSource(iceSnow, iceSnowLoop, true);
-		deepSnow = MakeSource(deepSnow, deepSnowLoop, true);
-		aiSkiing = MakeSource(aiSkiing, aiSkiingLoop, true);
-		chatting = MakeSource(chatting, null, true);
-		helicopter = MakeSource(helicopter, helicopterLoop, true);
-		rain = MakeSource(rain, rainLoop, true);
+		music.loop = true;
+		chatting.loop = true;
+		SetLoop(softSnow, softSnowLoop);
+		SetLoop(iceSnow, iceSnowLoop);
+		SetLoop(deepSnow, deepSnowLoop);
+		SetLoop(aiSkiing, aiSkiingLoop);
+		SetLoop(helicopter, helicopterLoop);
+		SetLoop(rain, rainLoop);
 	}
 
-	AudioSource MakeSource(AudioSource source, AudioClip clip, bool loop)
+	void SetLoop(AudioSource source, AudioClip clip)
 	{
-		if(source == null)
-		{
-			source = gameObject.AddComponent<AudioSource>();
-		}
-		if(clip != null)
-		{
-			source.clip = clip;
-		}
-		source.loop = loop;
-		return source;
+		source.clip = clip;
+		source.loop = true;
 	}
 
 	void LateUpdate()
@@ -144,38 +135,165 @@ public class SoundManager : Singleton<SoundManager>
 	}
 
 	// Effects.
-	public void AddMoney() { Play(addMoney); }
-	public void AddMoreMoney() { Play(addMoreMoney); }
-	public void BearTrap() { Play(bearTrap); }
-	public void BirdFlutter() { Play(birdFlutter); }
-	public void ButtonBack() { Play(buttonBack); }
-	public void ButtonChallengeSelective() { Play(buttonChallengeSelective); }
-	public void ButtonForward() { Play(buttonForward); }
-	public void ButtonSwitch() { Play(buttonSwitch); }
-	public void ClipFlag() { Play(clipFlag); }
-	public void Crash() { Play(crash); }
-	public void DearCrash() { Play(deerCrash); }
-	public void DiamondLevel() { Play(diamondLevel); }
-	public void DoofDoof() { Play(doofDoof); }
-	public void EatenByYeti() { Play(eatenByYeti); }
-	public void FailRace() { Play(failRace); }
-	public void FallLanding() { Play(fallLanding); }
-	public void FinishGold() { Play(finishGold); }
-	public void FinishRace() { Play(finishRace); }
-	public void FogHorn() { Play(fogHorn); }
-	public void GunShot() { Play(gunShot); }
-	public void HitCliff() { Play(hitCliff); }
-	public void PassFlag() { Play(passFlag); }
-	public void RankUp() { Play(rankUp); }
-	public void RankUpPop() { Play(rankUpPop); }
-	public void RankUpPrize() { Play(rankUpPrize); }
-	public void RankUpSlide() { Play(rankUpSlide); }
-	public void SkidToStop() { Play(skidToStop); }
-	public void StartDialogue() { Play(startDialogue); }
-	public void TimerBeep() { Play(timerBeep); }
-	public void Zipline() { Play(zipline); }
-	public void YetiFootstep(float volume) { Play(yetiFootstep, Mathf.Clamp01(volume)); }
-	public void DearGallop(float volume) { Play(deerGallop, Mathf.Clamp01(volume)); }
+	public void AddMoney()
+	{
+		Play(addMoney);
+	}
+
+	public void AddMoreMoney()
+	{
+		Play(addMoreMoney);
+	}
+
+	public void BearTrap()
+	{
+		Play(bearTrap);
+	}
+
+	public void BirdFlutter()
+	{
+		Play(birdFlutter);
+	}
+
+	public void ButtonBack()
+	{
+		Play(buttonBack);
+	}
+
+	public void ButtonChallengeSelective()
+	{
+		Play(buttonChallengeSelective);
+	}
+
+	public void ButtonForward()
+	{
+		Play(buttonForward);
+	}
+
+	public void ButtonSwitch()
+	{
+		Play(buttonSwitch);
+	}
+
+	public void ClipFlag()
+	{
+		Play(clipFlag);
+	}
+
+	public void Crash()
+	{
+		Play(crash);
+	}
+
+	public void DearCrash()
+	{
+		Play(deerCrash);
+	}
+
+	public void DiamondLevel()
+	{
+		Play(diamondLevel);
+	}
+
+	public void DoofDoof()
+	{
+		Play(doofDoof);
+	}
+
+	public void EatenByYeti()
+	{
+		Play(eatenByYeti);
+	}
+
+	public void FailRace()
+	{
+		Play(failRace);
+	}
+
+	public void FallLanding()
+	{
+		Play(fallLanding);
+	}
+
+	public void FinishGold()
+	{
+		Play(finishGold);
+	}
+
+	public void FinishRace()
+	{
+		Play(finishRace);
+	}
+
+	public void FogHorn()
+	{
+		Play(fogHorn);
+	}
+
+	public void GunShot()
+	{
+		Play(gunShot);
+	}
+
+	public void HitCliff()
+	{
+		Play(hitCliff);
+	}
+
+	public void PassFlag()
+	{
+		Play(passFlag);
+	}
+
+	public void RankUp()
+	{
+		Play(rankUp);
+	}
+
+	public void RankUpPop()
+	{
+		Play(rankUpPop);
+	}
+
+	public void RankUpPrize()
+	{
+		Play(rankUpPrize);
+	}
+
+	public void RankUpSlide()
+	{
+		Play(rankUpSlide);
+	}
+
+	public void SkidToStop()
+	{
+		Play(skidToStop);
+	}
+
+	public void StartDialogue()
+	{
+		Play(startDialogue);
+	}
+
+	public void TimerBeep()
+	{
+		Play(timerBeep);
+	}
+
+	public void Zipline()
+	{
+		Play(zipline);
+	}
+
+	public void YetiFootstep(float volume)
+	{
+		Play(yetiFootstep, Mathf.Clamp01(volume));
+	}
+
+	public void DearGallop(float volume)
+	{
+		Play(deerGallop, Mathf.Clamp01(volume));
+	}
 
 	/// <summary>
 	/// index -1 picks a random roar.
@@ -219,9 +337,20 @@ public class SoundManager : Singleton<SoundManager>
 		deepSnow.Stop();
 	}
 
-	public void OnSoft() { surface = Surface.soft; }
-	public void OnIce() { surface = Surface.ice; }
-	public void OnDeep() { surface = Surface.deep; }
+	public void OnSoft()
+	{
+		surface = Surface.soft;
+	}
+
+	public void OnIce()
+	{
+		surface = Surface.ice;
+	}
+
+	public void OnDeep()
+	{
+		surface = Surface.deep;
+	}
 
 	public void SetSkiPitch(float pitch)
 	{
