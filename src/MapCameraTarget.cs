@@ -19,7 +19,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 	[HideInInspector]
 	public int currCliffTop, currCliffBot;
 
-	// The map camera; CameraRigMap's camera when left empty.
+	// The map camera.
 	public Camera mapCamera;
 	// A touch that travels further than this many pixels is a drag, not a tap.
 	public float dragThreshold = 20f;
@@ -109,8 +109,6 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 		touchStart = pos;
 		lastTouch = pos;
 		List<GameObject> buttons = Singleton<MapSpawner>.Instance.activeButtons;
-		if (buttons == null)
-			return;
 		for (int i = 0; i < buttons.Count; i++)
 		{
 			MapButton b = buttons[i].GetComponent<MapButton>();
@@ -129,12 +127,9 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 		{
 			dragged = true;
 			List<GameObject> buttons = Singleton<MapSpawner>.Instance.activeButtons;
-			if (buttons != null)
+			for (int i = 0; i < buttons.Count; i++)
 			{
-				for (int i = 0; i < buttons.Count; i++)
-				{
-					buttons[i].GetComponent<MapButton>().moved = true;
-				}
+				buttons[i].GetComponent<MapButton>().moved = true;
 			}
 		}
 	}
@@ -146,8 +141,6 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 	void Tap(Vector2 screenPos)
 	{
 		List<GameObject> buttons = Singleton<MapSpawner>.Instance.activeButtons;
-		if (buttons == null)
-			return;
 		Vector2 world = ScreenToWorld(screenPos);
 		MapLevelButton best = null;
 		float bestDist = tapRadius;
@@ -167,21 +160,14 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			best.LoadLevel();
 	}
 
-	Camera MapCamera()
-	{
-		if (mapCamera == null)
-			mapCamera = Singleton<CameraRigMap>.Instance.mCamera;
-		return mapCamera;
-	}
-
 	float UnitsPerPixel()
 	{
-		return 2f * MapCamera().orthographicSize / Screen.height;
+		return 2f * mapCamera.orthographicSize / Screen.height;
 	}
 
 	Vector2 ScreenToWorld(Vector2 screenPos)
 	{
-		Vector3 c = MapCamera().transform.position;
+		Vector3 c = mapCamera.transform.position;
 		float u = UnitsPerPixel();
 		return new Vector2(c.x + (screenPos.x - Screen.width / 2f) * u, c.y + (screenPos.y - Screen.height / 2f) * u);
 	}
@@ -215,7 +201,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 		float y = transform.position.y;
 
 		int count = currButtonBot - currButtonTop + 1;
-		if (spawner.activeButtons != null && spawner.activeButtons.Count == count && spawner.activeLines != null && spawner.activeLines.Count == count - 1)
+		if (spawner.activeButtons.Count == count && spawner.activeLines.Count == count - 1)
 		{
 			int len = spawner.GetButtonPositionsLength();
 			int index = len - 1;
@@ -247,7 +233,11 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			// Same clamp as LoadTrees, kept within the data so the window never runs off its end.
 			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
 			top = Mathf.Max(0, Mathf.Min(top, len - count));
-			Shift(spawner.activeTrees, ref currTreeTop, ref currTreeBot, top, (tree, i) => PlaceTree(spawner, tree, i));
+			while (currTreeTop != top)
+			{
+				int i = Step(spawner.activeTrees, ref currTreeTop, ref currTreeBot, top);
+				PlaceTree(spawner, spawner.activeTrees[i - currTreeTop], i);
+			}
 		}
 
 		count = currCliffBot - currCliffTop + 1;
@@ -265,7 +255,11 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			}
 			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
 			top = Mathf.Max(0, Mathf.Min(top, len - count));
-			Shift(spawner.activeCliffs, ref currCliffTop, ref currCliffBot, top, (cliff, i) => PlaceCliff(spawner, cliff, i));
+			while (currCliffTop != top)
+			{
+				int i = Step(spawner.activeCliffs, ref currCliffTop, ref currCliffBot, top);
+				PlaceCliff(spawner, spawner.activeCliffs[i - currCliffTop], i);
+			}
 		}
 	}
 
@@ -276,7 +270,10 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 	{
 		List<GameObject> buttons = spawner.activeButtons;
 		List<GameObject> lines = spawner.activeLines;
-		Shift(buttons, ref currButtonTop, ref currButtonBot, top, (but, i) => {
+		while (currButtonTop != top)
+		{
+			int i = Step(buttons, ref currButtonTop, ref currButtonBot, top);
+			GameObject but = buttons[i - currButtonTop];
 			PlaceButton(spawner, but, i);
 			if (i == currButtonBot)
 			{
@@ -292,7 +289,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 				lines.Insert(0, line);
 				PlaceLine(spawner, line, but, buttons[1]);
 			}
-		});
+		}
 	}
 
 	void PlaceButton(MapSpawner spawner, GameObject but, int index)
@@ -326,10 +323,11 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 	}
 
 	/// <summary>
-	/// Moves the window [currTop, currBot] so it starts at top: objects that fall out of one end
-	/// are placed at the other with place(object, data index).
+	/// Moves the window [currTop, currBot] one step towards top: the object that falls out of one
+	/// end goes to the other. Returns the data index it is to show, which is its place in items
+	/// plus currTop.
 	/// </summary>
-	void Shift<T>(List<T> items, ref int currTop, ref int currBot, int top, System.Action<T, int> place)
+	int Step<T>(List<T> items, ref int currTop, ref int currBot, int top)
 	{
 		int count = items.Count;
 		if (Mathf.Abs(top - currTop) > count)
@@ -337,24 +335,21 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			currTop = top > currTop ? top - count : top + count;
 			currBot = currTop + count - 1;
 		}
-		while (currTop < top)
+		if (currTop < top)
 		{
 			currTop++;
 			currBot++;
-			T item = items[0];
+			T first = items[0];
 			items.RemoveAt(0);
-			items.Add(item);
-			place(item, currBot);
+			items.Add(first);
+			return currBot;
 		}
-		while (currTop > top)
-		{
-			currTop--;
-			currBot--;
-			T item = items[count - 1];
-			items.RemoveAt(count - 1);
-			items.Insert(0, item);
-			place(item, currTop);
-		}
+		currTop--;
+		currBot--;
+		T last = items[count - 1];
+		items.RemoveAt(count - 1);
+		items.Insert(0, last);
+		return currTop;
 	}
 
 	void PlaceTree(MapSpawner spawner, RandomSprite tree, int index)
