@@ -21,8 +21,6 @@ public class ScrollRectSnap : MonoBehaviour
 
 	public void SetPos(int page)
 	{
-		if (scrollRect == null)
-			scrollRect = GetComponent<ScrollRect>();
 		currentPage = Mathf.Clamp(page, 0, pages - 1);
 		lastPos = PagePos(currentPage);
 		scrollRect.horizontalNormalizedPosition = lastPos;
