@@ -85,7 +85,7 @@ public class InventoryMenu : Singleton<InventoryMenu>
 		switch((int)unlockID.x)
 		{
 		case 0:
-			if(hatElements.Find(e => e.id == id) == null)
+			if(!HatListed(id))
 			{
 				HatListElement h = Instantiate(hatElementPrefab);
 				Place(h.transform, hatList, hatElements.Count);
@@ -96,7 +96,7 @@ public class InventoryMenu : Singleton<InventoryMenu>
 			}
 			break;
 		case 1:
-			if(bodyElements.Find(e => e.id == id) == null)
+			if(!BodyListed(id))
 			{
 				BodyListElement b = Instantiate(bodyElementPrefab);
 				Place(b.transform, bodyList, bodyElements.Count);
@@ -107,7 +107,7 @@ public class InventoryMenu : Singleton<InventoryMenu>
 			}
 			break;
 		case 2:
-			if(gearElements.Find(e => e.id == id) == null)
+			if(!GearListed(id))
 			{
 				GearListElement g = Instantiate(gearElementPrefab);
 				Place(g.transform, gearList, gearElements.Count);
@@ -169,13 +169,49 @@ public class InventoryMenu : Singleton<InventoryMenu>
 	{
 		if(kind == 0)
 		{
-			return hatElements.Find(e => e.id == id) != null;
+			return HatListed(id);
 		}
 		if(kind == 1)
 		{
-			return bodyElements.Find(e => e.id == id) != null;
+			return BodyListed(id);
 		}
-		return kind == 2 && gearElements.Find(e => e.id == id) != null;
+		return kind == 2 && GearListed(id);
+	}
+
+	bool HatListed(int id)
+	{
+		foreach(HatListElement e in hatElements)
+		{
+			if(e.id == id)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	bool BodyListed(int id)
+	{
+		foreach(BodyListElement e in bodyElements)
+		{
+			if(e.id == id)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	bool GearListed(int id)
+	{
+		foreach(GearListElement e in gearElements)
+		{
+			if(e.id == id)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	void Focus(int kind, int id, bool setup)
@@ -184,21 +220,42 @@ public class InventoryMenu : Singleton<InventoryMenu>
 		{
 			foreach(HatListElement e in hatElements)
 			{
-				if(e.id == id) e.SetFocus(setup); else e.RemoveFocus();
+				if(e.id == id)
+				{
+					e.SetFocus(setup);
+				}
+				else
+				{
+					e.RemoveFocus();
+				}
 			}
 		}
 		else if(kind == 1)
 		{
 			foreach(BodyListElement e in bodyElements)
 			{
-				if(e.id == id) e.SetFocus(setup); else e.RemoveFocus();
+				if(e.id == id)
+				{
+					e.SetFocus(setup);
+				}
+				else
+				{
+					e.RemoveFocus();
+				}
 			}
 		}
 		else
 		{
 			foreach(GearListElement e in gearElements)
 			{
-				if(e.id == id) e.SetFocus(setup); else e.RemoveFocus();
+				if(e.id == id)
+				{
+					e.SetFocus(setup);
+				}
+				else
+				{
+					e.RemoveFocus();
+				}
 			}
 		}
 	}
