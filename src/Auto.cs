@@ -17,7 +17,7 @@ public static class Auto
 
 	public static IEnumerator MoveTo(this Transform transform, Vector3 target, float duration, EaseType ease)
 	{
-		return Tween(transform.localPosition, target, duration, ease, v => transform.localPosition = v);
+		return Tween(transform, transform.localPosition, target, duration, ease, false);
 	}
 
 	/// <summary>
@@ -37,13 +37,14 @@ public static class Auto
 
 	public static IEnumerator ScaleTo(this Transform transform, Vector3 target, float duration, EaseType ease)
 	{
-		return Tween(transform.localScale, target, duration, ease, v => transform.localScale = v);
+		return Tween(transform, transform.localScale, target, duration, ease, true);
 	}
 
 	/// <summary>
-	/// Eases from start to target over duration, handing each step to set, and ends exactly on target.
+	/// Eases the local position, or the local scale, from start to target over duration, and ends
+	/// exactly on target.
 	/// </summary>
-	static IEnumerator Tween(Vector3 start, Vector3 target, float duration, EaseType ease, System.Action<Vector3> set)
+	static IEnumerator Tween(Transform transform, Vector3 start, Vector3 target, float duration, EaseType ease, bool scale)
 	{
 		Easer easer = Ease.FromType(ease);
 		Vector3 range = target - start;
@@ -51,10 +52,18 @@ public static class Auto
 		while (elapsed < duration)
 		{
 			elapsed = Mathf.Min(elapsed + Time.deltaTime, duration);
-			set(start + range * easer(elapsed / duration));
+			Set(transform, start + range * easer(elapsed / duration), scale);
 			yield return null;
 		}
-		set(target);
+		Set(transform, target, scale);
+	}
+
+	static void Set(Transform transform, Vector3 value, bool scale)
+	{
+		if (scale)
+			transform.localScale = value;
+		else
+			transform.localPosition = value;
 	}
 
 	public static IEnumerator ColorTo(this Image image, Color target, float duration)
