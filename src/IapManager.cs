@@ -44,10 +44,13 @@ public class IapManager : Singleton<IapManager>
 	public void MakePurchase()
 	{
 		CheckStoreConnection();
-		Store.Purchase(REMOVE_ADS_ID, bought => {
-			if (bought)
-				removeAds = true;
-			Singleton<CharacterEventManager>.Instance.RemoveAdsComplete(bought);
-		});
+		Store.Purchase(REMOVE_ADS_ID, RemoveAdsPurchased);
+	}
+
+	void RemoveAdsPurchased(bool bought)
+	{
+		if (bought)
+			removeAds = true;
+		Singleton<CharacterEventManager>.Instance.RemoveAdsComplete(bought);
 	}
 }
