@@ -111,32 +111,36 @@ public class SocialManager : Singleton<SocialManager>
 	{
 		LeaderboardMenu menu = LeaderboardMenu.Instance;
 		menu.ShowLoading();
-		GameServices.LoadScores(DailyBoardId, menu.isSocial, true, scores => {
-			if (scores == null)
-			{
-				menu.ScoreLoadFailed();
-				return;
-			}
-			List<LeaderboardData> rows = new List<LeaderboardData>();
-			int playerIndex = -1;
-			for (int i = 0; i < scores.Count; i++)
-			{
-				rows.Add(new LeaderboardData(i + 1, scores[i].score, scores[i].playerName));
-				if (scores[i].playerName == GetPlayerName())
-					playerIndex = i;
-			}
-			menu.DisplayScores(rows);
-			if (playerIndex >= 0)
-			{
-				menu.SetPlayerData(playerIndex + 1, scores[playerIndex].score);
-			}
-			else
-			{
-				// No time today yet, so RefreshPlayerTime ranks the next one from scratch.
-				menu.playerRank = -1;
-				menu.currBest = float.MaxValue;
-			}
-		});
+		GameServices.LoadScores(DailyBoardId, menu.isSocial, true, ScoresLoaded);
+	}
+
+	void ScoresLoaded(List<GameServicesScore> scores)
+	{
+		LeaderboardMenu menu = LeaderboardMenu.Instance;
+		if (scores == null)
+		{
+			menu.ScoreLoadFailed();
+			return;
+		}
+		List<LeaderboardData> rows = new List<LeaderboardData>();
+		int playerIndex = -1;
+		for (int i = 0; i < scores.Count; i++)
+		{
+			rows.Add(new LeaderboardData(i + 1, scores[i].score, scores[i].playerName));
+			if (scores[i].playerName == GetPlayerName())
+				playerIndex = i;
+		}
+		menu.DisplayScores(rows);
+		if (playerIndex >= 0)
+		{
+			menu.SetPlayerData(playerIndex + 1, scores[playerIndex].score);
+		}
+		else
+		{
+			// No time today yet, so RefreshPlayerTime ranks the next one from scratch.
+			menu.playerRank = -1;
+			menu.currBest = float.MaxValue;
+		}
 	}
 
 	public void SubmitDailyTime(float time)
