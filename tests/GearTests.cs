@@ -52,6 +52,7 @@ public class GearTests : GameTest
 		Assert.False(SceneManager.Instance.inventoryPlayerCamera.activeSelf);
 
 		Host.Start(prefs);
+		Assert.True(ProgressManager.Instance.hatsUnlockedArray[added.id]);
 		Assert.Equal(added.id, InventoryManager.Instance.currHat);
 		Host.Run("click SceneManager.LoadLevel 0");
 		Host.Run("wait 0.5");
