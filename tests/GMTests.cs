@@ -101,6 +101,10 @@ public class GMTests : GameTest
 		float time = gm.raceTime;
 		Host.Run("wait 1");
 		Assert.Equal(time, gm.raceTime);
+
+		Host.Run("click GM.Menu False");
+		Host.Run("wait 1");
+		Assert.Equal("2", Show("MapUI.latestText.text"));
 	}
 
 	[Fact]
