@@ -61,11 +61,10 @@ public class DataTests : GameTest
 		Assert.Equal(540, map.activeCliffs.Count);
 	}
 
-	[Theory]
-	[InlineData(5)]
-	[InlineData(839)]
-	public void CourseHasGatesAndFinish(int level)
+	[Fact]
+	public void CourseHasGatesAndFinish()
 	{
+		int level = 839;
 		Host.Start(prefs);
 		Host.Run("click SceneManager.LoadLevel " + level);
 

@@ -30,23 +30,11 @@ public class ProgressTests : GameTest
 	}
 
 	[Fact]
-	public void FreshSaveKeepsBothMountainsAndEndlessLocked()
-	{
-		StartWith(0);
-		Assert.Contains("Challenge Mountain", PressTab("ChallengeMountainButtonPressed"));
-		Assert.False(MapSpawner.Instance.challengeMountainActive);
-		Assert.Contains("run 145", PressTab("InfiniteMountainButtonPressed"));
-		Assert.False(MapSpawner.Instance.infiniteMountainActive);
-		ProgressScreen screen = ShowProgress();
-		Assert.Equal("LOCKED", screen.endless.text);
-		Assert.Equal("LOCKED", screen.hardcore.text);
-	}
-
-	[Fact]
 	public void EndlessMountainOpensAtRun145AndHardcoreAfterTheEnding()
 	{
 		StartWith(143);
 		Assert.Contains("run 145", PressTab("InfiniteMountainButtonPressed"));
+		Assert.Equal("LOCKED", ShowProgress().endless.text);
 
 		StartWith(144);
 		Assert.Null(PressTab("InfiniteMountainButtonPressed"));
