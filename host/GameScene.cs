@@ -29,7 +29,8 @@ static class GameScene
 		inventory.gearSetArray = new Vector3[] { new Vector3(1, 1, 1), new Vector3(2, 2, 2), new Vector3(3, 3, 3) };
 		InventoryMenu inventoryMenu = Make.Obj<InventoryMenu>("InventoryMenu");
 		Make.Obj<SocialManager>("SocialManager");
-		Make.Fill(Make.Obj<IapManager>("IapManager"));
+		IapManager iap = Make.Obj<IapManager>("IapManager");
+		Make.Fill(iap, "starterCostText");
 		Make.Obj<TimeManager>("TimeManager");
 		Make.Obj<AdManager>("AdManager");
 		Make.Obj<PerformanceManager>("PerformanceManager");
@@ -59,6 +60,8 @@ static class GameScene
 			b.interactable = false;
 		scene.larryRoot = Make.Obj("larryRoot", null, false);
 		scene.starterOfferRoot = Make.Obj("starterOfferRoot", null, false);
+		Buttons(scene.starterOfferRoot.transform, "BuyButton");
+		iap.starterCostText = Make.Obj<Text>("CostText", scene.starterOfferRoot.transform);
 		scene.leaderboardRoot = Make.Obj("leaderboardRoot", null, false);
 		scene.inventoryMenu = inventoryMenu;
 		scene.fadeIn = Make.Obj<Image>("FadeIn", null, false);

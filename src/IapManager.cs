@@ -39,6 +39,24 @@ public class IapManager : Singleton<IapManager>
 	}
 
 	/// <summary>
+	/// The starter offer's buy button.
+	/// </summary>
+	public void BuyEighties()
+	{
+		CheckStoreConnection();
+		Store.Purchase(EIGHTIES_ID, EightiesPurchaseComplete);
+	}
+
+	private void EightiesPurchaseComplete(bool bought)
+	{
+		if (!bought)
+			return;
+		iapEightiesOwned = true;
+		Singleton<SceneManager>.Instance.HideStarterOffer();
+		Singleton<SceneManager>.Instance.ShowGearMenu();
+	}
+
+	/// <summary>
 	/// The remove-ads dialogue waits for RemoveAdsComplete, so it is called whatever the result.
 	/// </summary>
 	public void MakePurchase()

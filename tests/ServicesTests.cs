@@ -128,6 +128,26 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void StarterOfferBuysTheEightiesPackOnlyWhenTheStoreReportsIt()
+	{
+		StartAt(0);
+		Host.Run("click SceneManager.ShowStarterOffer");
+		Assert.Equal("$0.99", IapManager.Instance.starterCostText.text);
+		Host.Run("click IapManager.BuyEighties");
+		Assert.False(IapManager.Instance.iapEightiesOwned);
+		Assert.True(SceneManager.Instance.starterOfferRoot.activeSelf);
+
+		Store.GrantForTest(IapManager.EIGHTIES_ID);
+		Host.Run("click IapManager.BuyEighties");
+		Assert.False(SceneManager.Instance.starterOfferRoot.activeSelf);
+		Assert.True(SceneManager.Instance.inventoryRoot.activeSelf);
+		InventoryMenu menu = InventoryMenu.Instance;
+		Assert.Equal(-1, menu.hatList.GetComponentsInChildren<HatListElement>().Last().id);
+		Assert.Equal(-1, menu.bodyList.GetComponentsInChildren<BodyListElement>().Last().id);
+		Assert.Equal(-1, menu.gearList.GetComponentsInChildren<GearListElement>().Last().id);
+	}
+
+	[Fact]
 	public void FinishingAndFailingALevelSendTheirEvents()
 	{
 		StartAt(20);
