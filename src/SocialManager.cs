@@ -156,15 +156,18 @@ public class SocialManager : Singleton<SocialManager>
 	}
 
 	/// <summary>
-	/// Progress is a percentage; 100 unlocks.
+	/// 100 unlocks a one-off achievement; less is a step of an incremental one, whose steps the service
+	/// adds up until they reach 100.
 	/// </summary>
 	public void ProgressAchievement(int id, float progress)
 	{
 		string achievementId;
-		if (achievementIds.TryGetValue((AchievementNames)id, out achievementId))
-			GameServices.ReportProgress(achievementId, progress);
-		else
+		if (!achievementIds.TryGetValue((AchievementNames)id, out achievementId))
 			Debug.LogWarning("No achievement for number " + id);
+		else if (progress < 100f)
+			GameServices.IncrementAchievement(achievementId, (int)progress);
+		else
+			GameServices.ReportProgress(achievementId, progress);
 	}
 
 	public void ShowSocial()

@@ -148,6 +148,38 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void ClippedFlagsAndDeerCrashesAddUpTheirAchievements()
+	{
+		StartAt(20);
+		Host.Run("click SceneManager.LoadLevel 0");
+		Host.Run("wait 1");
+		Host.Run("press DownArrow");
+		// Just past each of the first two gates on the right side, within half the flag's width.
+		for (int i = 0; i < 2; i++)
+		{
+			Pole pole = GM.Instance.nextPole;
+			float side = pole.colour == FlagColour.red ? -0.3f : 0.3f;
+			Player.Instance.transform.position = pole.transform.position + new Vector3(side, -0.3f, 0);
+			Host.Run("wait 0.05");
+		}
+		Assert.Equal(2f, GameServices.achievements[GPGSConstants.achievement_living_on_the_edge]);
+
+		// Level 21 has a deer; each crash ends the run and the level starts again.
+		Host.Run("click GM.Menu False");
+		Host.Run("wait 1");
+		Host.Run("click SceneManager.LoadLevel 20");
+		Host.Run("wait 1");
+		for (int i = 0; i < 10; i++)
+		{
+			Host.Run("press DownArrow");
+			Host.Run("wait 0.2");
+			Player.Instance.transform.position = UnityEngine.Object.FindObjectOfType<Deer>().transform.position;
+			Host.Run("wait 1.1");
+		}
+		Assert.Equal(100f, GameServices.achievements[GPGSConstants.achievement_doe]);
+	}
+
+	[Fact]
 	public void FinishingAndFailingALevelSendTheirEvents()
 	{
 		StartAt(20);

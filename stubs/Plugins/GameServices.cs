@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games services plug-in: a signed-in local player, leaderboards that keep
-// submitted scores in memory (per board, per player), achievements that record progress, and UI/share calls that only log.
+// submitted scores in memory (per board, per player), achievements that record progress or add up the steps
+// of incremental ones, and UI/share calls that only log.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -84,6 +85,16 @@ public static class GameServices
 		achievements.TryGetValue(achievementId, out old);
 		achievements[achievementId] = Mathf.Min(100f, Mathf.Max(old, progress));
 		Debug.Log("GameServices: achievement " + achievementId + " progress " + progress);
+	}
+
+	/// <summary>
+	/// An incremental achievement of 100 steps: the steps add up and it unlocks at 100.
+	/// </summary>
+	public static void IncrementAchievement(string achievementId, int steps)
+	{
+		float old;
+		achievements.TryGetValue(achievementId, out old);
+		ReportProgress(achievementId, old + steps);
 	}
 
 	public static void ShowLeaderboardsUI()
