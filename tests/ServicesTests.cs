@@ -128,6 +128,58 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void StarterOfferBuysTheEightiesPackOnlyWhenTheStoreReportsIt()
+	{
+		StartAt(0);
+		Host.Run("click SceneManager.ShowStarterOffer");
+		Assert.Equal("$0.99", IapManager.Instance.starterCostText.text);
+		Host.Run("click IapManager.BuyEighties");
+		Assert.False(IapManager.Instance.iapEightiesOwned);
+		Assert.True(SceneManager.Instance.starterOfferRoot.activeSelf);
+
+		Store.GrantForTest(IapManager.EIGHTIES_ID);
+		Host.Run("click IapManager.BuyEighties");
+		Assert.False(SceneManager.Instance.starterOfferRoot.activeSelf);
+		Assert.True(SceneManager.Instance.inventoryRoot.activeSelf);
+		InventoryMenu menu = InventoryMenu.Instance;
+		Assert.Equal(-1, menu.hatList.GetComponentsInChildren<HatListElement>().Last().id);
+		Assert.Equal(-1, menu.bodyList.GetComponentsInChildren<BodyListElement>().Last().id);
+		Assert.Equal(-1, menu.gearList.GetComponentsInChildren<GearListElement>().Last().id);
+	}
+
+	[Fact]
+	public void ClippedFlagsAndDeerCrashesAddUpTheirAchievements()
+	{
+		StartAt(20);
+		Host.Run("click SceneManager.LoadLevel 0");
+		Host.Run("wait 1");
+		Host.Run("press DownArrow");
+		// Just past each of the first two gates on the right side, within half the flag's width.
+		for (int i = 0; i < 2; i++)
+		{
+			Pole pole = GM.Instance.nextPole;
+			float side = pole.colour == FlagColour.red ? -0.3f : 0.3f;
+			Player.Instance.transform.position = pole.transform.position + new Vector3(side, -0.3f, 0);
+			Host.Run("wait 0.05");
+		}
+		Assert.Equal(2f, GameServices.achievements[GPGSConstants.achievement_living_on_the_edge]);
+
+		// Level 21 has a deer; each crash ends the run and the level starts again.
+		Host.Run("click GM.Menu False");
+		Host.Run("wait 1");
+		Host.Run("click SceneManager.LoadLevel 20");
+		Host.Run("wait 1");
+		for (int i = 0; i < 10; i++)
+		{
+			Host.Run("press DownArrow");
+			Host.Run("wait 0.2");
+			Player.Instance.transform.position = UnityEngine.Object.FindObjectOfType<Deer>().transform.position;
+			Host.Run("wait 1.1");
+		}
+		Assert.Equal(100f, GameServices.achievements[GPGSConstants.achievement_doe]);
+	}
+
+	[Fact]
 	public void FinishingAndFailingALevelSendTheirEvents()
 	{
 		StartAt(20);
