@@ -275,7 +275,6 @@ public class GM : Singleton<GM>
 		SetText(finishTimeText, timeExtensionMode ? (int)-Player.Instance.transform.position.y + "m" : raceTime.ToString("F2"));
 		// The coin animations only play when the run paid something.
 		blockShopButtonAppearing = progress.currency == oldCurrency;
-		UpdateMoney();
 
 		int newRank = progress.GetRank();
 		if(newRank > oldRank && newRank <= progress.rankRewards.Length)
@@ -283,6 +282,8 @@ public class GM : Singleton<GM>
 			rankUpRoot.gameObject.SetActive(true);
 			rankUpRoot.RankUp(newRank);
 		}
+		// After the rank-up, whose item reward costs coins.
+		UpdateMoney();
 	}
 
 	/// <summary>
