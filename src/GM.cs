@@ -97,7 +97,8 @@ public class GM : Singleton<GM>
 		SetNextPole();
 		HideRunUI();
 
-		RefreshTutorialType();
+		// A new player's first run, and the first after a control change on the map, get the tutorial.
+		RefreshTutorialType(SceneManager.Instance.forceShowTutorial || ProgressManager.Instance.currentHighestLevel == 0);
 		SceneManager.Instance.forceShowTutorial = false;
 
 		CameraRig.Instance.SetFinishLinePos(poleList[poleList.Count - 1].transform.position.y);
@@ -447,10 +448,19 @@ public class GM : Singleton<GM>
 	}
 
 	/// <summary>
-	/// TutorialController shows a tutorial when tutorialActive differs from its swipe flag, so
-	/// tutorialActive is the opposite of swipe mode.
+	/// A control change during a run shows the new mode's tutorial at once.
 	/// </summary>
 	public void RefreshTutorialType()
+	{
+		RefreshTutorialType(true);
+	}
+
+	/// <summary>
+	/// TutorialController shows a tutorial when tutorialActive differs from its swipe flag, so
+	/// tutorialActive is the opposite of swipe mode. On runs without a tutorial the controllers
+	/// are switched off, which also keeps their Start from setting one up.
+	/// </summary>
+	void RefreshTutorialType(bool show)
 	{
 		swipeMode = PlayerPrefsX.GetBool("SwipeMode");
 		Player.Instance.swipeMode = swipeMode;
@@ -458,7 +468,10 @@ public class GM : Singleton<GM>
 		if(tutorials != null)
 		{
 			foreach(TutorialController t in tutorials)
+			{
+				t.gameObject.SetActive(show);
 				t.SetupTutorial();
+			}
 		}
 	}
 
