@@ -74,6 +74,9 @@ public class GM : Singleton<GM>
 			}
 		}
 		SetText(timerText, raceTime.ToString("F2"));
+		// Once the final level's chaser has the skier, the back key belongs to the ending's talk.
+		if(currentLevel >= FINAL_LEVEL && Player.Instance.hitObstacle)
+			pauseButton.SetActive(false);
 	}
 
 	public void StartGM(int level, bool dailyRace = false)

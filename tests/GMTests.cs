@@ -360,4 +360,37 @@ public class GMTests : GameTest
 		Assert.Equal(finish, GM.Instance.currentLevelStartPoint);
 		Assert.False(GM.Instance.skipButton.activeSelf);
 	}
+
+	[Fact]
+	public void FinalRunLeftFromAPauseRacesAgainAndTheBearEndingTalkEndsSaved()
+	{
+		StartAt(840, () => PlayerPrefs.SetInt("myEnding", 0));
+		Host.Run("click SceneManager.LoadLevel 840");
+		Host.Run("wait 1");
+		Host.Run("press DownArrow");
+		Host.Run("wait 0.2");
+		Host.Run("press Escape");
+		Host.Run("click GM.Menu False");
+		Host.Run("wait 1");
+		Host.Run("click SceneManager.LoadLevel 840");
+		Host.Run("wait 1");
+		Assert.True(GM.Instance.pauseButton.activeSelf);
+		Host.Run("press DownArrow");
+		Host.Run("wait 1");
+		Assert.True(GM.Instance.raceStarted);
+
+		// Into a tree once the bear has made the gates not matter: the ending starts.
+		Obstacle tree = ProcGen.Instance.leftTreeList.Find(t => t.isSolid && t.gameObject.activeSelf);
+		Player.Instance.transform.position = tree.transform.position;
+		for (int i = 0; i < 40 && !CharacterEventManager.Instance.chatWindow.activeSelf; i++)
+			Host.Run("wait 0.5");
+		Assert.False(GM.Instance.pauseButton.activeSelf);
+		for (int i = 0; i < 10 && !ProgressManager.Instance.endingCompleted; i++)
+		{
+			Host.Run("press Escape");
+			Host.Run("wait 0.5");
+		}
+		Assert.False(GM.Instance.paused);
+		Assert.True(PlayerPrefsX.GetBool("endingCompleted"));
+	}
 }
