@@ -102,6 +102,9 @@ static class Story
 			m.AdEvents[i].chatList = new string[] { "A word from our sponsor.", "[Ads]Thanks for watching that." };
 		}
 
-		m.AdSkipEvents = new List<CharacterEvent> { Event(CharacterEnum.GaryPine, 0, "Stuck on this run?", "[Slb]You can skip it, dude.") };
+		m.AdSkipEvents = new List<CharacterEvent> {
+			Event(CharacterEnum.GaryPine, 0, "Stuck on this run?", "[Slb]You can skip it, dude."),
+			Event(CharacterEnum.Larry, 1, "Rough run, kid.", "[Slb]Watch one ad and skip it."),
+			Event(CharacterEnum.Chuck, 2, "This slope beats everyone.", "[Slb]Nobody minds if you skip it.") };
 	}
 }

@@ -13,6 +13,12 @@ public class GM : Singleton<GM>
 
 	// Endless asks ProcGen for the next segment once this few gates are left ahead.
 	const int ENDLESS_GATES_AHEAD = 3;
+	// From this many failed tries a retry brings the skip offer; from then on a conversation does
+	// not call ConversationComplete (CharacterEventManager.cs:233), so the skip button stands alone.
+	const int SKIP_OFFER_ATTEMPTS = 2;
+	// A used skip allowance is refilled six hours after its first skip, the wait LarryAdviceManager
+	// uses for its rewarded tips.
+	const int SKIP_REFILL_TIME = 21600;
 
 	public int currentLevel;
 	public float timeRequired;
@@ -127,12 +133,56 @@ public class GM : Singleton<GM>
 			Player.Instance.canStart = true;
 			CharacterEventManager.Instance.currentEvent = null;
 		}
+		else if(PlaySkipOffer())
+		{
+			held = true;
+		}
 		else
 		{
 			held = CharacterEventManager.Instance.PlayEvent(nextLevel);
 		}
 		if(!held)
 			ShowPreRaceUI();
+	}
+
+	/// <summary>
+	/// After repeated failed tries of a story level, while skips remain, the next skip event plays
+	/// in place of the level's event; its [Slb] line shows the skip button.
+	/// </summary>
+	bool PlaySkipOffer()
+	{
+		ProgressManager progress = ProgressManager.Instance;
+		CharacterEventManager events = CharacterEventManager.Instance;
+		if(timeExtensionMode || MapSpawner.Instance.challengeMountainActive || currentLevel >= FINAL_LEVEL || currentGoalAttempts < SKIP_OFFER_ATTEMPTS)
+			return false;
+		RefillSkips();
+		if(progress.skipsRemaining <= 0)
+			return false;
+		CharacterEvent e = events.AdSkipEvents[progress.skipEventCounter % events.AdSkipEvents.Count];
+		progress.skipEventCounter++;
+		PlayerPrefs.SetInt("skipEventCounter", progress.skipEventCounter);
+		events.StartCoroutine(events.CharacterEventCoroutine(e));
+		return true;
+	}
+
+	void RefillSkips()
+	{
+		ProgressManager progress = ProgressManager.Instance;
+		if(progress.firstSkipUsedTime >= 0 && CurrentTime() >= progress.firstSkipUsedTime + SKIP_REFILL_TIME)
+		{
+			progress.skipsRemaining = ProgressManager.SKIPS_ALLOWED;
+			progress.firstSkipUsedTime = -1;
+			PlayerPrefs.SetInt("skipsRemaining", progress.skipsRemaining);
+			PlayerPrefs.SetInt("firstSkipUsedTime", progress.firstSkipUsedTime);
+		}
+	}
+
+	/// <summary>
+	/// Seconds since the Unix epoch, as LarryAdviceManager keeps its times.
+	/// </summary>
+	static int CurrentTime()
+	{
+		return (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
 	}
 
 	public void ConversationComplete()
@@ -387,8 +437,19 @@ public class GM : Singleton<GM>
 	public void SkipLevel()
 	{
 		bool firstComplete, firstGold;
+		ProgressManager progress = ProgressManager.Instance;
 		if(!timeExtensionMode && !dailyChallengeMode && !MapSpawner.Instance.challengeMountainActive && currentLevel < FINAL_LEVEL)
-			ProgressManager.Instance.FinishLevel(currentLevel, false, 0, out firstComplete, out firstGold);
+		{
+			progress.FinishLevel(currentLevel, false, 0, out firstComplete, out firstGold);
+			// The first skip of an allowance starts its refill wait.
+			if(progress.firstSkipUsedTime < 0)
+			{
+				progress.firstSkipUsedTime = CurrentTime();
+				PlayerPrefs.SetInt("firstSkipUsedTime", progress.firstSkipUsedTime);
+			}
+			progress.skipsRemaining--;
+			PlayerPrefs.SetInt("skipsRemaining", progress.skipsRemaining);
+		}
 		Player.Instance.transform.position = poleList[poleList.Count - 1].transform.position;
 		NextLevel();
 	}

@@ -361,6 +361,40 @@ public class GMTests : GameTest
 		Assert.False(GM.Instance.skipButton.activeSelf);
 	}
 
+	// Starts the run after its event and misses the first gate; the retry follows.
+	static void FailOnce()
+	{
+		TapThroughEvent();
+		Host.Run("press DownArrow");
+		Host.Run("wait 0.3");
+		Pass(GM.Instance.nextPole, -Side(GM.Instance.nextPole));
+		Host.Run("wait 1.5");
+	}
+
+	[Fact]
+	public void RepeatedFailuresBringTheSkipOfferWhileSkipsRemain()
+	{
+		StartAt(5, () => PlayerPrefs.SetInt("skipsRemaining", 1));
+		Host.Run("click SceneManager.LoadLevel 5");
+		FailOnce();
+		Assert.False(GM.Instance.skipButton.activeSelf);
+		FailOnce();
+		TapThroughEvent();
+		Assert.True(GM.Instance.skipButton.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("skipEventCounter"));
+
+		Host.Run("click GM.SkipButtonPressed");
+		Assert.Equal(6, GM.Instance.currentLevel);
+		Assert.Equal(0, PlayerPrefs.GetInt("skipsRemaining"));
+		Assert.True(PlayerPrefs.GetInt("firstSkipUsedTime") > 0);
+
+		FailOnce();
+		FailOnce();
+		TapThroughEvent();
+		Assert.False(GM.Instance.skipButton.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("skipEventCounter"));
+	}
+
 	[Fact]
 	public void FinalRunLeftFromAPauseRacesAgainAndTheBearEndingTalkEndsSaved()
 	{
