@@ -29,6 +29,12 @@ public class Chaser : MonoBehaviour
     {
         FPList = new List<GameObject>();
     }
+
+    // A chaser recycled mid-charge comes back from the pool ready to charge again.
+    void OnDisable ()
+    {
+        crossCharging = false;
+    }
     
     void FixedUpdate ()
     {

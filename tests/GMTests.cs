@@ -406,7 +406,7 @@ public class GMTests : GameTest
 		Host.Run("click SceneManager.LoadLevel 840");
 		Host.Run("wait 1");
 		Host.Run("press DownArrow");
-		Host.Run("wait 0.2");
+		Host.Run("wait 2");
 		Host.Run("press Escape");
 		Host.Run("click GM.Menu False");
 		Host.Run("wait 1");
@@ -419,7 +419,7 @@ public class GMTests : GameTest
 
 		// Into a tree once the bear has made the gates not matter: the ending starts.
 		Obstacle tree = ProcGen.Instance.leftTreeList.Find(t => t.isSolid && t.gameObject.activeSelf);
-		Player.Instance.transform.position = tree.transform.position;
+		Player.Instance.transform.position = (Vector2)tree.transform.position;
 		for (int i = 0; i < 40 && !CharacterEventManager.Instance.chatWindow.activeSelf; i++)
 			Host.Run("wait 0.5");
 		Assert.False(GM.Instance.pauseButton.activeSelf);
