@@ -71,7 +71,7 @@ public class ColorCorrectionManager : Singleton<ColorCorrectionManager>
 	{
 		if (Singleton<MapSpawner>.Instance.challengeMountainActive)
 		{
-			mapCC.enabled = true;
+			mapCC.enabled = PlayerPrefsX.GetBool("lighting", true);
 			mapCC.redChannel = new AnimationCurve (challengeMountain.r.keys);
 			mapCC.greenChannel = new AnimationCurve (challengeMountain.g.keys);
 			mapCC.blueChannel = new AnimationCurve (challengeMountain.b.keys);
@@ -85,7 +85,7 @@ public class ColorCorrectionManager : Singleton<ColorCorrectionManager>
 		}
 		else
 		{
-			mapCC.enabled = true;
+			mapCC.enabled = PlayerPrefsX.GetBool("lighting", true);
 			mapCC.selectiveCc = true;
 			int range = loopRate / (colorStops.Length - 1);
 			int i = ((levelNumber % loopRate) / range);

@@ -210,4 +210,22 @@ public class MapTests : GameTest
 		Host.Run("wait 0.5");
 		Assert.Equal(1f, pages.horizontalNormalizedPosition, 4);
 	}
+
+	static void LightingOff()
+	{
+		PlayerPrefsX.SetBool("lighting", false);
+	}
+
+	[Fact]
+	public void LightingSwitchedOffKeepsTheMapColourCorrectionOffOnEveryMountain()
+	{
+		// Rank 7: the challenge mountain is open.
+		StartAt(100, LightingOff);
+		ColorCorrectionManager colours = ColorCorrectionManager.Instance;
+		Assert.False(colours.mapCC.enabled);
+		Host.Run("click SceneManager.ChallengeMountainButtonPressed");
+		Assert.False(colours.mapCC.enabled);
+		Host.Run("click SceneManager.ZenButtonPressed");
+		Assert.False(colours.mapCC.enabled);
+	}
 }
