@@ -81,6 +81,7 @@ static class GameScene
 		for (int i = 0; i < 4; i++)
 			Make.Obj<Image>("Page" + i, pageIndicator.transform);
 		Make.Fill(Make.Obj<LightingButton>("LightingButton", scene.settingsRoot.transform));
+		Buttons(scene.settingsRoot.transform, "MuteButton");
 		Make.Fill(Make.Obj<SocialButton>("SocialButton", scene.settingsRoot.transform));
 		Make.Fill(Make.Obj<ProgressScreen>("ProgressScreen", scene.progressRoot.transform));
 		Make.Obj<Text>("DailyRaceTimer", scene.leaderboardRoot.transform).gameObject.AddComponent<DailyRaceTimer>();
@@ -94,6 +95,7 @@ static class GameScene
 		MapCameraTarget cameraTarget = Make.Obj<MapCameraTarget>("MapCameraTarget", map);
 		Camera mapCamera = Camera("MapCamera", map, 200);
 		colours.mapCC = mapCamera.gameObject.AddComponent<ColorCorrectionCurves>();
+		mapCamera.gameObject.AddComponent<AudioListener>();
 		CameraRigMap mapRig = mapCamera.gameObject.AddComponent<CameraRigMap>();
 		mapRig.mCamera = mapCamera;
 		mapRig.target = cameraTarget.transform;

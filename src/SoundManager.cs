@@ -95,6 +95,16 @@ public class SoundManager : Singleton<SoundManager>
 		rain = MakeSource(rain, rainLoop, true);
 	}
 
+	/// <summary>
+	/// The settings' mute switch; SceneManager.Awake applies the saved choice at launch.
+	/// </summary>
+	public void SwitchMute()
+	{
+		bool mute = !PlayerPrefsX.GetBool("mute", false);
+		PlayerPrefsX.SetBool("mute", mute);
+		AudioListener.volume = mute ? 0f : 1f;
+	}
+
 	AudioSource MakeSource(AudioSource source, AudioClip clip, bool loop)
 	{
 		if(source == null)

@@ -228,4 +228,21 @@ public class MapTests : GameTest
 		Host.Run("click SceneManager.ZenButtonPressed");
 		Assert.False(colours.mapCC.enabled);
 	}
+
+	[Fact]
+	public void MuteSwitchIsSavedAndAppliedAtTheNextLaunch()
+	{
+		StartAt(0);
+		Host.Run("click SceneManager.ShowSettings false");
+		Host.Run("click SoundManager.SwitchMute");
+		Assert.Equal(0f, AudioListener.volume);
+
+		// A new launch starts at full volume and applies the saved switch.
+		AudioListener.volume = 1f;
+		Host.Start(prefs);
+		Assert.Equal(0f, AudioListener.volume);
+		Host.Run("click SoundManager.SwitchMute");
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.False(PlayerPrefsX.GetBool("mute", true));
+	}
 }
