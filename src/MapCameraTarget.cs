@@ -92,7 +92,8 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 	bool Covered()
 	{
 		SceneManager s = Singleton<SceneManager>.Instance;
-		GameObject[] panels = { s.controlSelection, s.inventoryRoot, s.settingsRoot, s.splashRoot, s.progressRoot, s.nepalRoot, s.larryRoot, s.starterOfferRoot, s.leaderboardRoot };
+		GameObject[] panels = { s.controlSelection, s.inventoryRoot, s.settingsRoot, s.splashRoot, s.progressRoot, s.nepalRoot, s.larryRoot, s.starterOfferRoot, s.leaderboardRoot,
+			Singleton<Prompt>.Instance.promptRoot, Singleton<IapManager>.Instance.purchaseInfoRoot };
 		for (int i = 0; i < panels.Length; i++)
 		{
 			if (panels[i] != null && panels[i].activeInHierarchy)
