@@ -288,6 +288,8 @@ public class SceneManager : Singleton<SceneManager>
     }
 
     public void LoadDailyRace() {
+        // The daily race is a story run, so the story table is read whichever mountain is shown.
+        SwitchMountain(0);
         dailyRaceActive = true;
 
         mapRoot.SetActive (false);

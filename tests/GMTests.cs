@@ -293,6 +293,24 @@ public class GMTests : GameTest
 	}
 
 	[Fact]
+	public void DailyRaceFromTheChallengeMountainIsTheSameStoryCourse()
+	{
+		// Rank 7: the challenge mountain is open.
+		StartGame(100);
+		Host.Run("click SceneManager.ShowLeaderboard");
+		Host.Run("click SceneManager.LoadDailyRace");
+		Vector2 finish = GM.Instance.poleList[GM.Instance.poleList.Count - 1].transform.position;
+
+		StartGame(100);
+		Host.Run("click SceneManager.ChallengeMountainButtonPressed");
+		Host.Run("click SceneManager.ShowLeaderboard");
+		string output = Host.Run("click SceneManager.LoadDailyRace") + Host.Run("wait 1");
+		Assert.DoesNotContain("Exception", output);
+		Assert.Equal("DAILY RACE", GM.Instance.levelInfo.number.text);
+		Assert.Equal(finish, (Vector2)GM.Instance.poleList[GM.Instance.poleList.Count - 1].transform.position);
+	}
+
+	[Fact]
 	public void ClearingALevelThatRaisesTheRankShowsTheRankUpScreen()
 	{
 		// 24 levels cleared is 45 XP; the 25th makes 50, rank 1.
