@@ -84,6 +84,7 @@ static class GameScene
 		for (int i = 0; i < 4; i++)
 			Make.Obj<Image>("Page" + i, pageIndicator.transform);
 		Make.Fill(Make.Obj<LightingButton>("LightingButton", scene.settingsRoot.transform));
+		Buttons(scene.settingsRoot.transform, "MuteButton");
 		Make.Fill(Make.Obj<SocialButton>("SocialButton", scene.settingsRoot.transform));
 		Make.Fill(Make.Obj<ProgressScreen>("ProgressScreen", scene.progressRoot.transform));
 		Make.Obj<Text>("DailyRaceTimer", scene.leaderboardRoot.transform).gameObject.AddComponent<DailyRaceTimer>();
@@ -97,6 +98,7 @@ static class GameScene
 		MapCameraTarget cameraTarget = Make.Obj<MapCameraTarget>("MapCameraTarget", map);
 		Camera mapCamera = Camera("MapCamera", map, 200);
 		colours.mapCC = mapCamera.gameObject.AddComponent<ColorCorrectionCurves>();
+		mapCamera.gameObject.AddComponent<AudioListener>();
 		CameraRigMap mapRig = mapCamera.gameObject.AddComponent<CameraRigMap>();
 		mapRig.mCamera = mapCamera;
 		mapRig.target = cameraTarget.transform;
@@ -117,6 +119,10 @@ static class GameScene
 		spawner.cliffTilePrefab = CliffTilePrefab("MapCliffTile");
 		spawner.pathPrefab = Make.Prefab<SpriteRenderer>("MapPath").gameObject;
 		MapLine line = Make.Prefab<MapLine>("MapLine", typeof(MeshRenderer));
+		line.activeColour = Color.white;
+		line.inactiveColour = Color.grey;
+		line.challengeActiveColour = new Color(1f, 0.5f, 0.5f);
+		line.challengeInactiveColour = new Color(0.3f, 0.3f, 0.3f);
 		spawner.linePathPrefab = line.gameObject;
 		spawner.buttonData = Make.Data("buttondata.bytes");
 		spawner.buttonDataHard = Make.Data("buttondata_hard.bytes");
@@ -126,6 +132,10 @@ static class GameScene
 		spawner.cliffDataHard = Make.Data("cliffdata_hard.bytes");
 		MapUI mapUI = Make.Obj<MapUI>("MapUI", map);
 		mapUI.cameraTarget = cameraTarget;
+		mapUI.lockedColor = Color.grey;
+		mapUI.unlockedColor = Color.white;
+		mapUI.easyCompleteColor = new Color(1f, 0.8f, 0.2f);
+		mapUI.hardCompleteColor = Color.red;
 		Make.Fill(mapUI);
 		MountainController mountains = Make.Obj<MountainController>("MountainController", map);
 		mountains.cameraTarget = cameraTarget.transform;
@@ -452,6 +462,17 @@ static class GameScene
 		go.AddComponent<Image>();
 		go.AddComponent<MapButton>();
 		MapLevelButton button = go.AddComponent<MapLevelButton>();
+		button.activeColour = Color.white;
+		button.completeColour = new Color(0.6f, 0.8f, 1f);
+		button.perfectColour = new Color(1f, 0.8f, 0.2f);
+		button.inactiveColour = Color.grey;
+		button.hardActiveColour = new Color(1f, 0.7f, 0.7f);
+		button.hardCompleteColour = new Color(0.9f, 0.4f, 0.4f);
+		button.hardInactiveColour = new Color(0.5f, 0.3f, 0.3f);
+		button.challengeOpenColour = new Color(0.9f, 0.9f, 1f);
+		button.challengeEasyColour = new Color(1f, 0.7f, 0f);
+		button.challengeHardColour = Color.red;
+		button.challengeInactiveColour = new Color(0.3f, 0.3f, 0.3f);
 		Make.Obj<Text>("Label", go.transform);
 		Make.Fill(button);
 		Engine.MakePrefab(go);

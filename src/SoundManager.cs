@@ -94,6 +94,16 @@ public class SoundManager : Singleton<SoundManager>
 		SetLoop(rain, rainLoop);
 	}
 
+	/// <summary>
+	/// The settings' mute switch; SceneManager.Awake applies the saved choice at launch.
+	/// </summary>
+	public void SwitchMute()
+	{
+		bool mute = !PlayerPrefsX.GetBool("mute", false);
+		PlayerPrefsX.SetBool("mute", mute);
+		AudioListener.volume = mute ? 0f : 1f;
+	}
+
 	void SetLoop(AudioSource source, AudioClip clip)
 	{
 		source.clip = clip;

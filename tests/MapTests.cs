@@ -210,4 +210,39 @@ public class MapTests : GameTest
 		Host.Run("wait 0.5");
 		Assert.Equal(1f, pages.horizontalNormalizedPosition, 4);
 	}
+
+	static void LightingOff()
+	{
+		PlayerPrefsX.SetBool("lighting", false);
+	}
+
+	[Fact]
+	public void LightingSwitchedOffKeepsTheMapColourCorrectionOffOnEveryMountain()
+	{
+		// Rank 7: the challenge mountain is open.
+		StartAt(100, LightingOff);
+		ColorCorrectionManager colours = ColorCorrectionManager.Instance;
+		Assert.False(colours.mapCC.enabled);
+		Host.Run("click SceneManager.ChallengeMountainButtonPressed");
+		Assert.False(colours.mapCC.enabled);
+		Host.Run("click SceneManager.ZenButtonPressed");
+		Assert.False(colours.mapCC.enabled);
+	}
+
+	[Fact]
+	public void MuteSwitchIsSavedAndAppliedAtTheNextLaunch()
+	{
+		StartAt(0);
+		Host.Run("click SceneManager.ShowSettings false");
+		Host.Run("click SoundManager.SwitchMute");
+		Assert.Equal(0f, AudioListener.volume);
+
+		// A new launch starts at full volume and applies the saved switch.
+		AudioListener.volume = 1f;
+		Host.Start(prefs);
+		Assert.Equal(0f, AudioListener.volume);
+		Host.Run("click SoundManager.SwitchMute");
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.False(PlayerPrefsX.GetBool("mute", true));
+	}
 }
