@@ -96,7 +96,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 			Singleton<Prompt>.Instance.promptRoot, Singleton<IapManager>.Instance.purchaseInfoRoot };
 		for (int i = 0; i < panels.Length; i++)
 		{
-			if (panels[i] != null && panels[i].activeInHierarchy)
+			if (panels[i].activeInHierarchy)
 				return true;
 		}
 		return s.changingScenes;
