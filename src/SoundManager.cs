@@ -130,10 +130,7 @@ public class SoundManager : Singleton<SoundManager>
 
 	void Play(AudioClip clip, float volume = 1f)
 	{
-		if(clip != null)
-		{
-			effects.PlayOneShot(clip, volume);
-		}
+		effects.PlayOneShot(clip, volume);
 	}
 
 	void PlayLoop(AudioSource source)
@@ -310,10 +307,6 @@ public class SoundManager : Singleton<SoundManager>
 	/// </summary>
 	public void Roar(int index)
 	{
-		if(roars == null || roars.Length == 0)
-		{
-			return;
-		}
 		if(index < 0 || index >= roars.Length)
 		{
 			index = Random.Range(0, roars.Length);
@@ -323,10 +316,7 @@ public class SoundManager : Singleton<SoundManager>
 
 	public void Thunder(int index, float volume)
 	{
-		if(thunder != null && thunder.Length > 0)
-		{
-			Play(thunder[Mathf.Clamp(index, 0, thunder.Length - 1)], volume);
-		}
+		Play(thunder[Mathf.Clamp(index, 0, thunder.Length - 1)], volume);
 	}
 
 	// The player's ski loops.
@@ -383,16 +373,8 @@ public class SoundManager : Singleton<SoundManager>
 	/// </summary>
 	public void StartChatting(int character)
 	{
-		if(chatterVoices == null || chatterVoices.Length == 0)
-		{
-			return;
-		}
-		AudioClip voice = character >= 0 && character < chatterVoices.Length ? chatterVoices[character] : null;
-		if(voice == null)
-		{
-			voice = chatterVoices[0];
-		}
-		chatting.clip = voice;
+		// Speakers without a voice of their own use the first one.
+		chatting.clip = character >= 0 && character < chatterVoices.Length ? chatterVoices[character] : chatterVoices[0];
 		chatting.Play();
 	}
 
