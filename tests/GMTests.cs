@@ -185,6 +185,24 @@ public class GMTests : GameTest
 	}
 
 	[Fact]
+	public void Level106IsRacedDownItsCliffAndLandsToFinish()
+	{
+		StartGame(105);
+		Host.Run("click SceneManager.LoadLevel 105");
+		Host.Run("wait 1");
+		Host.Run("press DownArrow");
+		for (int i = 0; i < 3; i++)
+			PassNextGate();
+		// Just above the cliff's lip, to the right of the next gate.
+		float lipTop = ProcGen.Instance.cliffList[0].topLip.bounds.max.y;
+		Player.Instance.transform.position = new Vector3(GM.Instance.nextPole.transform.position.x + 2f, lipTop + 1f, 0);
+		Ski(60);
+		Assert.True(GameServices.achievements.ContainsKey(GPGSConstants.achievement_off_the_edge));
+		Assert.True(GM.Instance.raceComplete);
+		Assert.Equal(106, ProgressManager.Instance.currentHighestLevel);
+	}
+
+	[Fact]
 	public void EndlessTimeRunsDownCheckpointsAddTimeAndTheDistanceIsKept()
 	{
 		StartGame();

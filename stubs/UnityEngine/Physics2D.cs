@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: 2D colliders, trigger enter/exit from overlapping bounds, and raycasts.
+// Stand-in for the Unity engine: 2D colliders, trigger enter/exit from overlapping shapes, and raycasts.
 using System;
 using System.Collections.Generic;
 
@@ -26,18 +26,29 @@ namespace UnityEngine
 
 		internal virtual Vector2[] LocalPoints() { return null; }
 
-		// world axis-aligned box of the collider's shape through the whole transform chain
+		// the shape's points in the world, through the whole transform chain
+		internal Vector2[] WorldPoints()
+		{
+			Vector2[] pts = LocalPoints();
+			if (pts == null)
+				return null;
+			Transform t = transform;
+			Vector2[] w = new Vector2[pts.Length];
+			for (int i = 0; i < pts.Length; i++)
+				w[i] = t.TransformPoint(pts[i] + offset);
+			return w;
+		}
+
+		// world axis-aligned box of the collider's shape
 		internal virtual bool WorldBox(out Vector2 lo, out Vector2 hi)
 		{
 			lo = hi = Vector2.zero;
-			Vector2[] pts = LocalPoints();
+			Vector2[] pts = WorldPoints();
 			if (pts == null || pts.Length == 0) return false;
-			Transform t = transform;
 			lo = new Vector2(float.MaxValue, float.MaxValue);
 			hi = new Vector2(float.MinValue, float.MinValue);
-			foreach (Vector2 p in pts)
+			foreach (Vector2 w in pts)
 			{
-				Vector2 w = t.TransformPoint(p + offset);
 				lo = Vector2.Min(lo, w);
 				hi = Vector2.Max(hi, w);
 			}
@@ -101,7 +112,7 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 
-		struct Box { public Collider2D c; public Rigidbody2D rb; public Vector2 lo, hi; }
+		struct Box { public Collider2D c; public Rigidbody2D rb; public Vector2 lo, hi; public Vector2[] pts; }
 
 		static List<KeyValuePair<Collider2D, Collider2D>> s_Contacts = new List<KeyValuePair<Collider2D, Collider2D>>();
 
@@ -120,6 +131,7 @@ namespace UnityEngine
 				Box b = new Box { c = c };
 				if (!c.Live || !c.WorldBox(out b.lo, out b.hi)) continue;
 				b.rb = c.attachedRigidbody;
+				b.pts = c.WorldPoints();
 				boxes.Add(b);
 			}
 			return boxes;
@@ -138,7 +150,7 @@ namespace UnityEngine
 					if (!a.c.isTrigger && !b.c.isTrigger) continue;
 					// as in Unity, a pair needs a rigidbody on one side, and not the same one on both
 					if ((object)a.rb == null && (object)b.rb == null || (object)a.rb == b.rb) continue;
-					if (a.lo.y > b.hi.y || b.lo.y > a.hi.y) continue;
+					if (a.lo.y > b.hi.y || b.lo.y > a.hi.y || !Touch(a, b)) continue;
 					now.Add(a.c.m_Id < b.c.m_Id ? new KeyValuePair<Collider2D, Collider2D>(a.c, b.c) : new KeyValuePair<Collider2D, Collider2D>(b.c, a.c));
 				}
 			now.Sort((p, q) => p.Key.m_Id != q.Key.m_Id ? p.Key.m_Id.CompareTo(q.Key.m_Id) : p.Value.m_Id.CompareTo(q.Value.m_Id));
@@ -185,6 +197,8 @@ namespace UnityEngine
 				if ((layerMask & (1 << b.c.m_GameObject.layer)) == 0) continue;
 				float tmin = 0f, tmax = distance;
 				if (!Slab(origin.x, d.x, b.lo.x, b.hi.x, ref tmin, ref tmax) || !Slab(origin.y, d.y, b.lo.y, b.hi.y, ref tmin, ref tmax)) continue;
+				if (b.pts != null)
+					tmin = Hit(b, origin, d * distance) * distance;
 				if (tmin < bestT)
 				{
 					bestT = tmin;
@@ -202,6 +216,80 @@ namespace UnityEngine
 			tmin = Mathf.Max(tmin, t1);
 			tmax = Mathf.Min(tmax, t2);
 			return tmin <= tmax;
+		}
+
+		// the shapes themselves, as in Unity: circles by centre and radius, boxes and polygons by
+		// outline and inside, edge colliders by their segments alone
+		static bool Touch(Box a, Box b)
+		{
+			if (a.pts == null && b.pts == null)
+				return Vector2.Distance(a.lo + a.hi, b.lo + b.hi) / 2f <= (a.hi.x - a.lo.x + b.hi.x - b.lo.x) / 2f;
+			if (a.pts == null)
+				return Touch(b, a);
+			if (b.pts == null)
+				return Inside(a, (b.lo + b.hi) / 2f) || Near(a, (b.lo + b.hi) / 2f, (b.hi.x - b.lo.x) / 2f);
+			for (int i = 0; i < Segments(a); i++)
+				for (int j = 0; j < Segments(b); j++)
+					if (Cross(a.pts[i], a.pts[(i + 1) % a.pts.Length], b.pts[j], b.pts[(j + 1) % b.pts.Length]) < float.PositiveInfinity)
+						return true;
+			return Inside(a, b.pts[0]) || Inside(b, a.pts[0]);
+		}
+
+		// fraction of the way along ray (from o) to the shape: 0 from inside, else its nearest segment crossed
+		static float Hit(Box b, Vector2 o, Vector2 ray)
+		{
+			if (Inside(b, o))
+				return 0f;
+			float best = float.PositiveInfinity;
+			for (int i = 0; i < Segments(b); i++)
+				best = Mathf.Min(best, Cross(o, o + ray, b.pts[i], b.pts[(i + 1) % b.pts.Length]));
+			return best;
+		}
+
+		// a box's or polygon's outline closes, an edge collider's line does not
+		static int Segments(Box b)
+		{
+			return b.c is EdgeCollider2D ? b.pts.Length - 1 : b.pts.Length;
+		}
+
+		// p inside a box or polygon (even-odd rule); an edge collider has no inside
+		static bool Inside(Box b, Vector2 p)
+		{
+			bool inside = false;
+			if (b.c is EdgeCollider2D)
+				return false;
+			for (int i = 0, j = b.pts.Length - 1; i < b.pts.Length; j = i++)
+			{
+				Vector2 u = b.pts[i], v = b.pts[j];
+				if ((u.y > p.y) != (v.y > p.y) && p.x < u.x + (v.x - u.x) * (p.y - u.y) / (v.y - u.y))
+					inside = !inside;
+			}
+			return inside;
+		}
+
+		// a segment of the shape within r of p
+		static bool Near(Box b, Vector2 p, float r)
+		{
+			for (int i = 0; i < Segments(b); i++)
+			{
+				Vector2 u = b.pts[i], v = b.pts[(i + 1) % b.pts.Length];
+				float t = Mathf.Clamp01(Vector2.Dot(p - u, v - u) / (v - u).sqrMagnitude);
+				if (Vector2.Distance(p, u + (v - u) * t) <= r)
+					return true;
+			}
+			return false;
+		}
+
+		// where along pq (0 to 1) it crosses rs, or infinity if it does not
+		static float Cross(Vector2 p, Vector2 q, Vector2 r, Vector2 s)
+		{
+			float d = Det(q - p, s - r), t = Det(r - p, s - r) / d, u = Det(r - p, q - p) / d;
+			return t >= 0f && t <= 1f && u >= 0f && u <= 1f ? t : float.PositiveInfinity;
+		}
+
+		static float Det(Vector2 a, Vector2 b)
+		{
+			return a.x * b.y - a.y * b.x;
 		}
 	}
 }
