@@ -76,8 +76,12 @@ static class GameScene
 		inventoryMenu.gearElementPrefab = FilledPrefab<GearListElement>("GearElement");
 
 		// Settings pages, progress, leaderboard.
-		Make.Obj<ScrollRect>("Pages", scene.settingsRoot.transform).gameObject.AddComponent<ScrollRectSnap>();
+		ScrollRect pages = Make.Obj<ScrollRect>("Pages", scene.settingsRoot.transform);
+		pages.gameObject.AddComponent<ScrollRectSnap>();
 		PageIndicator pageIndicator = Make.Obj<PageIndicator>("PageIndicator", scene.settingsRoot.transform);
+		pageIndicator.activeColor = Color.white;
+		pageIndicator.inactiveColor = Color.grey;
+		pages.onValueChanged.AddListener(pageIndicator.ValueChanged);
 		for (int i = 0; i < 4; i++)
 			Make.Obj<Image>("Page" + i, pageIndicator.transform);
 		Make.Fill(Make.Obj<LightingButton>("LightingButton", scene.settingsRoot.transform));

@@ -199,6 +199,9 @@ public class MapTests : GameTest
 		Host.Run("click SceneManager.ShowSettings true");
 		Host.Run("wait 1");
 		Assert.Equal(1f / 3f, pages.horizontalNormalizedPosition, 4);
+		PageIndicator dots = SceneManager.Instance.settingsRoot.GetComponentInChildren<PageIndicator>();
+		for (int i = 0; i < 4; i++)
+			Assert.Equal(i == 1 ? dots.activeColor : dots.inactiveColor, dots.transform.GetChild(i).GetComponent<Image>().color);
 
 		// A drag let go between pages 1 and 2, nearer 2, settles on page 2.
 		pages.horizontalNormalizedPosition = 0.6f;

@@ -1,8 +1,31 @@
-// Stand-in for the Unity engine: uGUI (UnityEngine.UI), its event system interfaces (UnityEngine.EventSystems)
-// and the UnityEngine.SocialPlatforms namespace. They hold their values and draw nothing.
+// Stand-in for the Unity engine: uGUI (UnityEngine.UI), its event system interfaces (UnityEngine.EventSystems),
+// the UnityEvent its controls raise (UnityEngine.Events) and the UnityEngine.SocialPlatforms namespace. They
+// hold their values and draw nothing.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public abstract class UnityEvent<T0>
+	{
+		UnityAction<T0> m_Calls;
+
+		public void AddListener(UnityAction<T0> call)
+		{
+			m_Calls += call;
+		}
+
+		public void Invoke(T0 arg0)
+		{
+			if (m_Calls != null)
+				m_Calls(arg0);
+		}
+	}
+}
 
 namespace UnityEngine.EventSystems
 {
@@ -66,9 +89,24 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
+		public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+		Vector2 m_PrevPosition;
+
 		public RectTransform content { get; set; }
 		public float horizontalNormalizedPosition { get; set; }
 		public float verticalNormalizedPosition { get; set; }
+		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+		// as in Unity, a position moved since the last frame is reported after Update
+		void LateUpdate()
+		{
+			Vector2 position = new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
+			if (position == m_PrevPosition)
+				return;
+			m_PrevPosition = position;
+			onValueChanged.Invoke(position);
+		}
 	}
 }
 
