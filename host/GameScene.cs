@@ -86,7 +86,7 @@ static class GameScene
 		pageIndicator.inactiveColor = Color.grey;
 		pages.onValueChanged.AddListener(pageIndicator.ValueChanged);
 		for (int i = 0; i < 4; i++)
-			Make.Obj<Image>("Page" + i, pageIndicator.transform);
+			Make.Obj<Image>("Page" + i, pageIndicator.transform).color = i == 0 ? pageIndicator.activeColor : pageIndicator.inactiveColor;
 		Make.Fill(Make.Obj<LightingButton>("LightingButton", scene.settingsRoot.transform));
 		Buttons(scene.settingsRoot.transform, "MuteButton");
 		Make.Fill(Make.Obj<SocialButton>("SocialButton", scene.settingsRoot.transform));
