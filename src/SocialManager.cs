@@ -73,7 +73,10 @@ public class SocialManager : Singleton<SocialManager>
 	/// </summary>
 	public string DailyBoardId
 	{
-		get { return "daily_" + daySeed; }
+		get
+		{
+			return "daily_" + daySeed;
+		}
 	}
 
 	private void Awake()
