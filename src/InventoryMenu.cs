@@ -76,46 +76,38 @@ public class InventoryMenu : Singleton<InventoryMenu>
 	/// </summary>
 	public void AddItemToMenu(Vector2 unlockID)
 	{
-		if(!setUp)
+		int kind = (int)unlockID.x;
+		int id = (int)unlockID.y;
+		if(!setUp || IsListed(kind, id))
 		{
 			return;
 		}
-		int id = (int)unlockID.y;
 		InventoryManager inventory = Singleton<InventoryManager>.Instance;
-		switch((int)unlockID.x)
+		switch(kind)
 		{
 		case 0:
-			if(!HatListed(id))
-			{
-				HatListElement h = Instantiate(hatElementPrefab);
-				Place(h.transform, hatList, hatElements.Count);
-				h.id = id;
-				h.hat = inventory.GetHatWithID(id);
-				h.RemoveFocus();
-				hatElements.Add(h);
-			}
+			HatListElement h = Instantiate(hatElementPrefab);
+			Place(h.transform, hatList, hatElements.Count);
+			h.id = id;
+			h.hat = inventory.GetHatWithID(id);
+			h.RemoveFocus();
+			hatElements.Add(h);
 			break;
 		case 1:
-			if(!BodyListed(id))
-			{
-				BodyListElement b = Instantiate(bodyElementPrefab);
-				Place(b.transform, bodyList, bodyElements.Count);
-				b.id = id;
-				b.body = inventory.GetBodyWithID(id);
-				b.RemoveFocus();
-				bodyElements.Add(b);
-			}
+			BodyListElement b = Instantiate(bodyElementPrefab);
+			Place(b.transform, bodyList, bodyElements.Count);
+			b.id = id;
+			b.body = inventory.GetBodyWithID(id);
+			b.RemoveFocus();
+			bodyElements.Add(b);
 			break;
 		case 2:
-			if(!GearListed(id))
-			{
-				GearListElement g = Instantiate(gearElementPrefab);
-				Place(g.transform, gearList, gearElements.Count);
-				g.id = id;
-				g.gear = inventory.GetGearWithID(id);
-				g.RemoveFocus();
-				gearElements.Add(g);
-			}
+			GearListElement g = Instantiate(gearElementPrefab);
+			Place(g.transform, gearList, gearElements.Count);
+			g.id = id;
+			g.gear = inventory.GetGearWithID(id);
+			g.RemoveFocus();
+			gearElements.Add(g);
 			break;
 		}
 	}
@@ -169,46 +161,32 @@ public class InventoryMenu : Singleton<InventoryMenu>
 	{
 		if(kind == 0)
 		{
-			return HatListed(id);
-		}
-		if(kind == 1)
-		{
-			return BodyListed(id);
-		}
-		return kind == 2 && GearListed(id);
-	}
-
-	bool HatListed(int id)
-	{
-		foreach(HatListElement e in hatElements)
-		{
-			if(e.id == id)
+			foreach(HatListElement e in hatElements)
 			{
-				return true;
+				if(e.id == id)
+				{
+					return true;
+				}
 			}
 		}
-		return false;
-	}
-
-	bool BodyListed(int id)
-	{
-		foreach(BodyListElement e in bodyElements)
+		else if(kind == 1)
 		{
-			if(e.id == id)
+			foreach(BodyListElement e in bodyElements)
 			{
-				return true;
+				if(e.id == id)
+				{
+					return true;
+				}
 			}
 		}
-		return false;
-	}
-
-	bool GearListed(int id)
-	{
-		foreach(GearListElement e in gearElements)
+		else if(kind == 2)
 		{
-			if(e.id == id)
+			foreach(GearListElement e in gearElements)
 			{
-				return true;
+				if(e.id == id)
+				{
+					return true;
+				}
 			}
 		}
 		return false;
