@@ -168,21 +168,13 @@ public class GM : Singleton<GM>
 	void RefillSkips()
 	{
 		ProgressManager progress = ProgressManager.Instance;
-		if(progress.firstSkipUsedTime >= 0 && CurrentTime() >= progress.firstSkipUsedTime + SKIP_REFILL_TIME)
+		if(progress.firstSkipUsedTime >= 0 && LarryAdviceManager.Instance.GetCurrTime() >= progress.firstSkipUsedTime + SKIP_REFILL_TIME)
 		{
 			progress.skipsRemaining = ProgressManager.SKIPS_ALLOWED;
 			progress.firstSkipUsedTime = -1;
 			PlayerPrefs.SetInt("skipsRemaining", progress.skipsRemaining);
 			PlayerPrefs.SetInt("firstSkipUsedTime", progress.firstSkipUsedTime);
 		}
-	}
-
-	/// <summary>
-	/// Seconds since the Unix epoch, as LarryAdviceManager keeps its times.
-	/// </summary>
-	static int CurrentTime()
-	{
-		return (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
 	}
 
 	public void ConversationComplete()
@@ -444,7 +436,7 @@ public class GM : Singleton<GM>
 			// The first skip of an allowance starts its refill wait.
 			if(progress.firstSkipUsedTime < 0)
 			{
-				progress.firstSkipUsedTime = CurrentTime();
+				progress.firstSkipUsedTime = LarryAdviceManager.Instance.GetCurrTime();
 				PlayerPrefs.SetInt("firstSkipUsedTime", progress.firstSkipUsedTime);
 			}
 			progress.skipsRemaining--;

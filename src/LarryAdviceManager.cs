@@ -316,7 +316,7 @@ public class LarryAdviceManager : Singleton<LarryAdviceManager>
 		button.gameObject.SetActive(false);
 	}
 
-	int GetCurrTime()
+	public int GetCurrTime()
 	{
 		DateTime epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		// Seconds since the Unix epoch; the int cast overflows in 2038.
