@@ -13,8 +13,6 @@ public class CliffTile : MonoBehaviour {
 
 	public void InitFromLoad(int spriteNum, bool isDark = false)
 	{
-		this. isDark = isDark;
-		this.spriteNum = spriteNum;
 		// Values above 87 encode the dark set with an offset of 88. The sprite arrays are read in
 		// reverse, index 87 - spriteNum.
 		if (spriteNum > 87) 
@@ -22,6 +20,8 @@ public class CliffTile : MonoBehaviour {
 			spriteNum -= 88;
 			isDark = true;
 		}
+		this. isDark = isDark;
+		this.spriteNum = spriteNum;
 		if (!isDark) {
 			this.spriteRenderer.sprite = this.cliffSprites[87 - spriteNum];
 		} else {

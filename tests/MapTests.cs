@@ -46,7 +46,7 @@ public class MapTests : GameTest
 		for (int i = 0; i < spawner.activeTrees.Count; i += 37)
 			Assert.Equal(spawner.GetTreePositionAtIndex(target.currTreeTop + i), (Vector2)spawner.activeTrees[i].transform.localPosition);
 		for (int i = 0; i < spawner.activeCliffs.Count; i += 37)
-			Assert.Equal(spawner.GetCliffDataAtIndex(target.currCliffTop + i).spriteNum, spawner.activeCliffs[i].spriteNum);
+			Assert.Equal(spawner.GetCliffDataAtIndex(target.currCliffTop + i).spriteNum % 88, spawner.activeCliffs[i].spriteNum);
 	}
 
 	[Fact]
