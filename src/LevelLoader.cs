@@ -122,9 +122,8 @@ public class LevelLoader : Singleton<LevelLoader> {
 	public float ConvertStringFloat(string stringVal){
 		float floatVal = 0;
 		try{
-			// Convert.ToSingle uses the current culture, so decimal commas or points depend on the
-			// device settings.
-			floatVal = Convert.ToSingle(stringVal);
+			// The tables write decimal points, whatever the device's culture.
+			floatVal = Convert.ToSingle(stringVal, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		catch(OverflowException) {
 			Console.WriteLine("The conversion from string-to-float overflowed.");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -36,6 +37,10 @@ public class DataTests : GameTest
 		// Row 40 does not exist, so the fixed fallback is returned.
 		Assert.Equal(110f, loader.ChallengeTimeEasy(40));
 		MapSpawner.Instance.challengeMountainActive = false;
+
+		// On a device whose culture writes decimal commas, the tables' points still read as points.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Assert.Equal(30.5f, loader.ConvertStringFloat("30.5"));
 	}
 
 	[Fact]
@@ -53,6 +58,9 @@ public class DataTests : GameTest
 			Assert.Equal(600, map.activeTrees.Count);
 			Assert.Equal(540, map.activeCliffs.Count);
 		}
+		// Dark tiles are stored 88 up; a loaded tile keeps its shade and a sprite number in range.
+		Assert.All(map.activeCliffs, c => Assert.InRange(c.spriteNum, 0, 87));
+		Assert.Contains(map.activeCliffs, c => c.isDark);
 
 		Host.Run("click SceneManager.SwitchMountain 1");
 		Assert.True(map.challengeMountainActive);
