@@ -50,9 +50,9 @@ public class LevelInfo : MonoBehaviour {
             number.fontSize = 128;
             number.text = "DAILY RACE";
 
-            // The daily race does not touch the time or endless label, so whatever the last mode
-            // set stays visible.
+            time.gameObject.SetActive(true);
             timeHard.gameObject.SetActive(false);
+            endlessBest.gameObject.SetActive(false);
 
             time.text = GM.Instance.timeRequired.ToString("F2");
             goldIcon.sprite = regular;

@@ -315,15 +315,22 @@ public class GMTests : GameTest
 	}
 
 	[Fact]
-	public void DailyRaceFromTheChallengeMountainIsTheSameStoryCourse()
+	public void DailyRaceFromTheOtherMountainsIsTheSameStoryCourseWithItsTime()
 	{
-		// Rank 7: the challenge mountain is open.
-		StartGame(100);
+		// Run 145: the challenge and endless mountains are open. After an endless run's info, the
+		// daily race's shows its time and not the endless best.
+		StartGame(144);
+		Host.Run("click SceneManager.InfiniteMountainButtonPressed");
+		Host.Run("click SceneManager.LoadEndless False");
+		Host.Run("click GM.Menu False");
+		Host.Run("wait 1");
 		Host.Run("click SceneManager.ShowLeaderboard");
 		Host.Run("click SceneManager.LoadDailyRace");
+		Assert.True(GM.Instance.levelInfo.time.gameObject.activeSelf);
+		Assert.False(GM.Instance.levelInfo.endlessBest.gameObject.activeSelf);
 		Vector2 finish = GM.Instance.poleList[GM.Instance.poleList.Count - 1].transform.position;
 
-		StartGame(100);
+		StartGame(144);
 		Host.Run("click SceneManager.ChallengeMountainButtonPressed");
 		Host.Run("click SceneManager.ShowLeaderboard");
 		string output = Host.Run("click SceneManager.LoadDailyRace") + Host.Run("wait 1");
