@@ -231,9 +231,8 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 					break;
 				}
 			}
-			// Same clamp as LoadTrees, kept within the data so the window never runs off its end.
-			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
-			top = Mathf.Max(0, Mathf.Min(top, len - count));
+			// Same clamp as LoadTrees.
+			int top = Mathf.Clamp(index - count / 2, 0, len - count);
 			while (currTreeTop != top)
 			{
 				int i = Step(spawner.activeTrees, ref currTreeTop, ref currTreeBot, top);
@@ -254,8 +253,7 @@ public class MapCameraTarget : Singleton<MapCameraTarget>
 					break;
 				}
 			}
-			int top = Mathf.Clamp(index - count / 2, 0, len - count / 2);
-			top = Mathf.Max(0, Mathf.Min(top, len - count));
+			int top = Mathf.Clamp(index - count / 2, 0, len - count);
 			while (currCliffTop != top)
 			{
 				int i = Step(spawner.activeCliffs, ref currCliffTop, ref currCliffBot, top);

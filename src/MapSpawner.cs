@@ -320,7 +320,7 @@ public class MapSpawner : Singleton<MapSpawner>
 			xDir = 1;
 		}
 		int yDir = -1;
-		if (Random.Range(0,1) == 1) {
+		if (Random.Range(0,2) == 1) {
 			yDir = 1;
 		}
 		float edge = 30;
@@ -507,7 +507,7 @@ public class MapSpawner : Singleton<MapSpawner>
 		}
 		int trees = 600;
 		// For example, index 1000 gives top 700, so trees 700 to 1299 are shown.
-		int top = Mathf.Clamp (index - trees / 2,0, GetTreePositionsLength() - trees / 2);
+		int top = Mathf.Clamp (index - trees / 2,0, GetTreePositionsLength() - trees);
 		// The camera target is given the window bounds.
 		cameraTarget.currTreeTop = top;
 		cameraTarget.currTreeBot = top + trees - 1;
@@ -749,7 +749,7 @@ public class MapSpawner : Singleton<MapSpawner>
 		}
 		int cliffNum = 540;
 		// Cliff window of 540 entries, centred and clamped the same way as trees.
-		int top = Mathf.Clamp (index - cliffNum / 2, 0, GetCliffDataLength() - cliffNum / 2);
+		int top = Mathf.Clamp (index - cliffNum / 2, 0, GetCliffDataLength() - cliffNum);
 		cameraTarget.currCliffTop = top;
 		cameraTarget.currCliffBot = top + cliffNum - 1;
 		List<CliffTile> oldCliffs = activeCliffs;
@@ -789,7 +789,7 @@ public class MapSpawner : Singleton<MapSpawner>
 		}
 		if (num < buttons.Count - 1) {
 			buttonAbove = buttons[num - 1].transform.position;
-			buttonAboveAbove = buttons[num - 2].transform.position;
+			buttonAboveAbove = buttons[Mathf.Max(num - 2, 0)].transform.position;
 			buttonBelow = buttons[num].transform.position;
 			if (num < buttons.Count - 2) {
 				buttonBelowBelow = buttons[num + 1].transform.position;
