@@ -915,7 +915,7 @@ public class ProcGen : Singleton<ProcGen> {
         // Depth is refreshed after placement, since pooled objects keep their last position.
         newTree.zDepth.Refresh();
 
-        newTree.GetComponent<BoxCollider2D>().enabled = true;
+        newTree.GetComponent<BoxCollider2D>().enabled = colliderOn;
 
         return newTree;
     }
@@ -974,6 +974,7 @@ public class ProcGen : Singleton<ProcGen> {
 
             prevPoint = nextPoint;
             difference = 0;
+            first = false;
         }
 
         lastObstacleHeight = nextPoint.y;
@@ -1016,7 +1017,7 @@ public class ProcGen : Singleton<ProcGen> {
         }
 
         // Ice below the second-to-last gate is dropped, and lastObstacleHeight is left unchanged.
-        if (nextPoint.y > GM.Instance.poleList[GM.Instance.poleList.Count - 2].transform.position.y) {
+        if (nextPoint.y > GM.Instance.poleList[Mathf.Max(GM.Instance.poleList.Count - 2, 0)].transform.position.y) {
             obstacleList.Add(icySnowPrefab.Spawn(gameRoot, new Vector3(nextPoint.x, nextPoint.y, .1f)));
             lastObstacleHeight = nextPoint.y;
         }
@@ -1038,7 +1039,7 @@ public class ProcGen : Singleton<ProcGen> {
             }
         }
 
-        if (yVal > GM.Instance.poleList[GM.Instance.poleList.Count - 2].transform.position.y) {
+        if (yVal > GM.Instance.poleList[Mathf.Max(GM.Instance.poleList.Count - 2, 0)].transform.position.y) {
             // Setup
             int dir = UnityEngine.Random.Range(-25, 25);
             nextCliff = cliffControllerPrefab.Spawn(gameRoot, new Vector2(GetXFromY(yVal) - dir, yVal));
