@@ -18,10 +18,12 @@ public class PoleSet : MonoBehaviour
 			{
 				PassFlag();
 			}
-			else if(Singleton<Player>.Instance.transform.position.y + 10 < transform.position.y)
-			{
-				gameObject.Recycle();
-			}
+		}
+		else if(Singleton<Player>.Instance.transform.position.y + 10 < transform.position.y)
+		{
+			// Back to the pool, ready to be passed again when it is spawned anew.
+			passed = false;
+			gameObject.Recycle();
 		}
 	}
 

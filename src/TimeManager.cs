@@ -54,7 +54,8 @@ public class TimeManager : Singleton<TimeManager> {
     }
 	
 	void OnDisable () {
-		// Restores normal speed when this manager is disabled.
+		// Restores normal speed and the base physics step when this manager is disabled.
 		Time.timeScale = 1;
+		Time.fixedDeltaTime = baseFixedTime;
 	}
 }
