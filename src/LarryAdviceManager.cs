@@ -204,6 +204,7 @@ public class LarryAdviceManager : Singleton<LarryAdviceManager>
 	void CancelText()
 	{
 		StopAllCoroutines();
+		chattering = false;
 		Singleton<SoundManager>.Instance.StopChatting();
 	}
 

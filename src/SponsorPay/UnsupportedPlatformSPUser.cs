@@ -23,7 +23,7 @@ namespace SponsorPay
 		{
 			SPUtils.printWarningMessage();
 			// Returns a failure message that carries the requested key.
-			return "{\"success\":false,\"error\":\"Unsupported platform\":\"key\":" + key + "}";
+			return "{\"success\":false,\"error\":\"Unsupported platform\",\"key\":\"" + key + "\"}";
 		}		
 	}
 }
