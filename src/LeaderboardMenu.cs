@@ -94,9 +94,11 @@ public class LeaderboardMenu : Singleton<LeaderboardMenu>
                 if (i < data.Count)
                 {
                     entries[i].gameObject.SetActive(true);
+                    entries[i].backing.color = entryPrefab.backing.color;
                     entries[i].SetData(data[i]);
 
                     inGameEntries[i].gameObject.SetActive(true);
+                    inGameEntries[i].backing.color = entryPrefab.backing.color;
                     inGameEntries[i].SetData(data[i]);
                 }
                 else
@@ -139,8 +141,8 @@ public class LeaderboardMenu : Singleton<LeaderboardMenu>
             if (!entries[indexToUse].gameObject.activeSelf)
             {
                 entries[indexToUse].gameObject.SetActive(true);
-                entries[indexToUse].backing.color = playerColour;
             }
+            entries[indexToUse].backing.color = playerColour;
 
             // The sibling index and the list position must move together, or later indexing points
             // at the wrong row.
@@ -154,8 +156,8 @@ public class LeaderboardMenu : Singleton<LeaderboardMenu>
             if (!inGameEntries[indexToUse].gameObject.activeSelf)
             {
                 inGameEntries[indexToUse].gameObject.SetActive(true);
-                inGameEntries[indexToUse].backing.color = playerColour;
             }
+            inGameEntries[indexToUse].backing.color = playerColour;
 
             inGameEntries[indexToUse].transform.SetSiblingIndex(RankToIndex(newRank));
             inGameEntries[indexToUse].SetData(data);

@@ -98,6 +98,9 @@ public class Obstacle : MonoBehaviour {
 	/// Leaving clears the flag even if another icy or deep patch still overlaps.
 	/// </summary>
 	void OnTriggerExit2D(Collider2D other) {
+		if (other.gameObject.layer != LayerMask.NameToLayer("Player")) {
+			return;
+		}
 		if (isIcy) {
 			Singleton<Player>.Instance.onIcyGround = false;
 		} else if (isDeep) {

@@ -427,9 +427,9 @@ public class ProgressManager : Singleton<ProgressManager> {
 		{
 			if(distance > endlessHardBestDistance)
 			{
-				if(distance >= ENDLESS_HARD_RED)
+				if(distance >= ENDLESS_HARD_RED && endlessHardBestDistance < ENDLESS_HARD_RED)
 					firstRed = true;
-				if(distance >= ENDLESS_HARD_GOLD)
+				if(distance >= ENDLESS_HARD_GOLD && endlessHardBestDistance < ENDLESS_HARD_GOLD)
 					firstGold = true;
 				newBest = true;
 				endlessHardBestDistance = distance;
@@ -440,9 +440,9 @@ public class ProgressManager : Singleton<ProgressManager> {
 		{
 			if(distance > endlessBestDistance)
 			{
-				if(distance >= ENDLESS_RED)
+				if(distance >= ENDLESS_RED && endlessBestDistance < ENDLESS_RED)
 					firstRed = true;
-				if(distance >= ENDLESS_GOLD)
+				if(distance >= ENDLESS_GOLD && endlessBestDistance < ENDLESS_GOLD)
 					firstGold = true;
 				newBest = true;
 				endlessBestDistance = distance;

@@ -17,9 +17,9 @@ public class Yeti : MonoBehaviour {
         if (Singleton<GM>.Instance.raceStarted) {
             Vector2 moveDelta = (Vector2)player.transform.position - (Vector2)transform.position;
             moveDelta = moveDelta.normalized;
-            // Acceleration is added per step without time scaling. At 10, equal to maxSpeed,
-            // velocity can swing fully toward the player in one step.
-            velocity += moveDelta * acceleration;
+            // Acceleration is per second, so at 10, equal to maxSpeed, a second from rest reaches
+            // full speed.
+            velocity += moveDelta * acceleration * Time.deltaTime;
             if (velocity.magnitude > maxSpeed) {
                 velocity = velocity.normalized * maxSpeed;
             }
@@ -30,6 +30,7 @@ public class Yeti : MonoBehaviour {
 
     public void ResetLevel () {
         transform.position = startPos;
+        velocity = Vector2.zero;
     }
 
     void OnTriggerEnter2D (Collider2D other) {
