@@ -318,7 +318,7 @@ public class GMTests : GameTest
 	public void DailyRaceFromTheOtherMountainsIsTheSameStoryCourseWithItsTime()
 	{
 		// Run 145: the challenge and endless mountains are open. After an endless run's info, the
-		// daily race's shows its time and not the endless best.
+		// daily race shows its time and not the endless best.
 		StartGame(144);
 		Host.Run("click SceneManager.InfiniteMountainButtonPressed");
 		Host.Run("click SceneManager.LoadEndless False");
